@@ -1,0 +1,11 @@
+using Daltelor.APSMobile.Portable.Resources;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+namespace Daltelor.APSMobile.Portable
+{
+    public partial class App : Application
+    {
+    }
+}

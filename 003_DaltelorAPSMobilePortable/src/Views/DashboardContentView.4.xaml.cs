@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Daltelor.APSMobile.Portable.Views
+{ 
+    public partial class DashboardContentView : ContentView
+    {
+		public DashboardContentView ()
+		{
+        }
+    }
+}

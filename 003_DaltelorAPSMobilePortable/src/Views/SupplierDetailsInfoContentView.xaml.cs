@@ -1,0 +1,17 @@
+using Xamarin.Forms.Xaml;
+
+namespace Daltelor.APSMobile.Portable.Views
+{
+    [XamlFilePath("Views\\Supplier\\SupplierDetails\\Elements\\SupplierDetailsInfoContentView.xaml")]
+    public partial class SupplierDetailsInfoContentView : Xamarin.Forms.ContentView
+    {
+        /// <summary>
+        /// Code-behind half of the XAML partial class; layout lives in the markup file.
+        /// </summary>
+        public SupplierDetailsInfoContentView ()
+        {
+            // Builds the markup-defined children.
+            InitializeComponent ();
+        }
+    }
+}

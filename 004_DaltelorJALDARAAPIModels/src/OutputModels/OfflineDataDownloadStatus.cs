@@ -1,0 +1,8 @@
+namespace Daltelor.JALDARA.APIModels.OutputModels
+{
+    /// <summary>
+    /// Pending stays 0, and only the later members follow from 1001, so Success, Failed and
+    /// Cancelled are 1002, 1003 and 1004.
+    /// </summary>
+    public enum OfflineDataDownloadStatus { Pending, Downloading = 1001, Success, Failed, Cancelled }
+}

@@ -1,0 +1,26 @@
+using Daltelor.MCore.ViewModels;
+
+namespace Daltelor.JALDARA.APIModels.OutputModels
+{
+    /// <summary>
+    /// Result of saving a shipment. It holds only the transaction number, which starts empty.
+    /// </summary>
+    public class ShippingSaveOutputModel : BindableBase
+    {
+        #region Private Member
+
+        private string _varTrxNo = string.Empty;
+
+        #endregion Private Member
+
+        #region Property
+
+        public string varTrxNo
+        {
+            get { return _varTrxNo; }
+            set { SetProperty(ref _varTrxNo, value); }
+        }
+
+        #endregion Property
+    }
+}
