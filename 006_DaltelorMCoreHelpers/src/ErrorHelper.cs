@@ -12,7 +12,7 @@ namespace Daltelor.MCore.Helpers
     /// Logs exceptions to App Center and turns HTTP failures into typed exceptions carrying
     /// messages for the user.
     /// </summary>
-    public class ErrorHelper
+    public static class ErrorHelper
     {
         public static void Log(Exception ex, IDictionary<string, string> properties = null)
         {
@@ -24,7 +24,7 @@ namespace Daltelor.MCore.Helpers
             DependencyService.Get<Daltelor.MCore.Interfaces.IHUDService>().Dismiss();
         }
 
-        public static void LogAndAlert(Exception ex, IDictionary<string, string> properties = null)
+        public static void LogAndAlert(this Exception ex, IDictionary<string, string> properties = null)
         {
             // Authorization errors only show a login prompt. They are not tracked, and the HUD is
             // not dismissed.

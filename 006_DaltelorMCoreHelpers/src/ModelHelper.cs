@@ -9,7 +9,7 @@ namespace Daltelor.MCore.Helpers
         /// Copies values between public properties that share a name. The types must be compatible,
         /// or SetValue throws. A destination property with no source match keeps its default value.
         /// </summary>
-        public static TDestination MapToObject<TSource, TDestination>(TSource objSource) where TSource : class where TDestination : new()
+        public static TDestination MapToObject<TSource, TDestination>(this TSource objSource) where TSource : class where TDestination : new()
         {
             //Type D want to map to
             var typeDest = typeof(TDestination);
@@ -36,7 +36,7 @@ namespace Daltelor.MCore.Helpers
         /// <summary>
         /// Maps each item in order, and an empty input gives an empty list.
         /// </summary>
-        public static List<TDestination> MapToObject<TSource, TDestination>(IEnumerable<TSource> lstSource) where TSource : class where TDestination : new()
+        public static List<TDestination> MapToObject<TSource, TDestination>(this IEnumerable<TSource> lstSource) where TSource : class where TDestination : new()
         {
             var destinations = new List<TDestination>();
             foreach (var source in lstSource)

@@ -230,6 +230,12 @@ namespace Daltelor.MCore.Services
 			return InternalNavigateToAsync(typeof(TViewModel), false, false);
 		}
 
+		public Task<Page> NavigateToAsync<TViewModel>(bool isShowLoading) where TViewModel : IViewModelBase
+		{
+			// Pushes without animation.
+			return InternalNavigateToAsync(typeof(TViewModel), isShowLoading, false);
+		}
+
 		/// <summary>
 		/// Navigates to asynchronous.
 		/// </summary>

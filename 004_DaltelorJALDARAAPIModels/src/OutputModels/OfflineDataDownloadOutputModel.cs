@@ -2,15 +2,6 @@ using System;
 
 namespace Daltelor.JALDARA.APIModels.OutputModels
 {
-    /// <summary>
-    /// The numbers must match the download status IDs stored in intDownloadStatusID.
-    /// </summary>
-    public enum OfflineDataDownloadStatus
-    {
-        InProgress = 1,
-        Success = 2,
-        Failed = 3
-    }
     public class OfflineDataDownloadOutputModel
     {
         public long intODDownloadID { get; set; }
@@ -21,7 +12,7 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
         public long intDownloadStatusID { get; set; }
         
         /// <summary>
-        /// A typed view over intDownloadStatusID. An ID outside 1 to 3 still casts, but to an
+        /// A typed view over intDownloadStatusID. An ID with no matching member casts to an
         /// unnamed enum value.
         /// </summary>
         public OfflineDataDownloadStatus Status 

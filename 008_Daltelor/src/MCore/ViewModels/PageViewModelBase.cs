@@ -337,6 +337,13 @@ namespace Daltelor.MCore.ViewModels
 
         #region Methods
 
+        /// <summary>
+        /// Creates the page's own commands; called from the constructors of pages that have them.
+        /// </summary>
+        protected virtual void InitCommands()
+        {
+        }
+
         protected virtual bool CanExecute()
         {
             return !this.IsPageBusy;
