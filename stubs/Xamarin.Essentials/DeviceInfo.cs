@@ -1,0 +1,40 @@
+// Stand-in written for this project for Xamarin.Essentials (DeviceInfo, DevicePlatform, DeviceType): reports a physical Android phone; not the vendor's code.
+namespace Xamarin.Essentials
+{
+    public static class DeviceInfo
+    {
+        public static DevicePlatform Platform => DevicePlatform.Android;
+
+        public static DeviceType DeviceType => DeviceType.Physical;
+    }
+
+    public enum DeviceType
+    {
+        Physical,
+        Virtual
+    }
+
+    public readonly struct DevicePlatform
+    {
+        readonly string name;
+
+        DevicePlatform(string name)
+        {
+            this.name = name;
+        }
+
+        public static DevicePlatform Android { get; } = new DevicePlatform("Android");
+
+        public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
+
+        public static bool operator ==(DevicePlatform left, DevicePlatform right) => left.name == right.name;
+
+        public static bool operator !=(DevicePlatform left, DevicePlatform right) => left.name != right.name;
+
+        public override bool Equals(object obj) => obj is DevicePlatform other && other.name == name;
+
+        public override int GetHashCode() => name == null ? 0 : name.GetHashCode();
+
+        public override string ToString() => name ?? string.Empty;
+    }
+}
