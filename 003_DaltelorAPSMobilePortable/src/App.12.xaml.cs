@@ -14,7 +14,7 @@ namespace Daltelor.APSMobile.Portable
 		/// Builds the group header view: formatted date label followed by a caret label. Returns
 		/// object so it can serve as a DataTemplate load function; each call creates fresh views.
 		/// </summary>
-		object LoadDataTemplate()
+		object LoadGroupHeaderForDateTemplate()
 		{
 			var headerLabel = new Label
 			{

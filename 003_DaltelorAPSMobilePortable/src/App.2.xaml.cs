@@ -1,4 +1,3 @@
-using Daltelor.APSMobile.Portable.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

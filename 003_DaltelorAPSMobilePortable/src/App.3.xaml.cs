@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         private sealed partial class h

@@ -10,34 +10,6 @@ namespace Daltelor.APSMobile.Portable
 {
     public partial class App : Application
     {
-        public App()
-        {
-            // Must run first so the resources in App.xaml are loaded; the constructor and the page
-            // template both read them through Application.Current.Resources.
-            InitializeComponent();
-
-            // Set up the FFImageLoading renderer before any page that shows a CachedImage is
-            // built, so it runs ahead of creating MainPage.
-            CachedImageRenderer.Init();
-            // MonkeyCache uses this id to locate its file store, so it must be set before any
-            // Barrel access; changing it points the app at a different cache and leaves earlier
-            // cached data unread.
-            Barrel.ApplicationId = "Daltelor.APSMobile.Portable";
-            MainPage = new MainPage();
-        }
-
-        protected override void OnStart()
-        {
-        }
-
-        protected override void OnSleep()
-        {
-        }
-
-        protected override void OnResume()
-        {
-        }
-
         /// <summary>
         /// Builds the shared page chrome in code: row 0 is the coloured header and row 1 is the
         /// templated page content. Every resource key used here must be defined in the application

@@ -5,10 +5,6 @@ namespace Daltelor.APSMobile.Portable
     using Xamarin.Forms;
     public partial class App : Application
     {
-        public App()
-        {
-            this.InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the shared page template: a header row sized to its content above a star row that

@@ -27,6 +27,7 @@ namespace Daltelor.APSMobile.Portable
             var s = TelerikFont.UseEmbeddedFontProperty;
 
             InitializeComponent();
+            InitializeTemplates();
             InitializeDependencies();
             // Order matters: the navigation service must be registered before the root page is
             // created and before it is fetched below.
@@ -35,6 +36,24 @@ namespace Daltelor.APSMobile.Portable
             DependencyService
                 .Get<INavigationService>()
                 .SetAssemblyNameForView(Assembly.GetExecutingAssembly().GetName().Name);
+        }
+
+        /// <summary>
+        /// The page and list templates are built in code (App.3 to App.13); each is registered
+        /// under the key the pages name, before any page is created.
+        /// </summary>
+        void InitializeTemplates()
+        {
+            Resources["FrontPageTemplate"] = new ControlTemplate(new h().LoadDataTemplate);
+            Resources["ContentPageTemplate"] = new ControlTemplate(new PageHeaderTemplateLoader().LoadDataTemplate);
+            Resources["BigSubTitleOnlyPageTemplate"] = new ControlTemplate(LoadPageTemplateContent);
+            Resources["BigSubTitlePageTemplate"] = new ControlTemplate(new l().LoadDataTemplate);
+            Resources["SearchContentPageTemplate"] = new ControlTemplate(new HeaderTemplateLoader().LoadDataTemplate);
+            Resources["SidePopUpBigSubtitleContentPageTemplate"] = new ControlTemplate(LoadSidePopUpBigSubtitleTemplate);
+            Resources["SidePopUpContentPageTemplate"] = Resources["DefaultPageLayoutTemplate"];
+            Resources["SubTabViewHeaderTemplate"] = Resources["BasicHeaderTemplate"];
+            Resources["TabViewHeaderTemplate"] = TabHeaderTemplate;
+            Resources["ListViewGroupHeaderForDateTemplate"] = new DataTemplate(LoadGroupHeaderForDateTemplate);
         }
 
         void InitializeDependencies()
