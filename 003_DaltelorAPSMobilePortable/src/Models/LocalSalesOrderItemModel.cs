@@ -1,7 +1,6 @@
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using Daltelor.Standard.Library;
-using Daltelor.Standard.Library.Helpers;
 
 namespace Daltelor.APSMobile.Portable.Models
 {

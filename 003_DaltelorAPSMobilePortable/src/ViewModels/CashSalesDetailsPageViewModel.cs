@@ -1,5 +1,4 @@
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.APSMobile.Portable.Interfaces;
 using Daltelor.APSMobile.Portable.Models;
 using Daltelor.APSMobile.Portable.Views;
 using Daltelor.JALDARA.APIModels;

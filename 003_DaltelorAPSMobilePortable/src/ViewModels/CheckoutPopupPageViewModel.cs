@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using System;
-using Daltelor.APSMobile.Controls;
 using Daltelor.MCore.Converters;
 using Daltelor.MCore.Controls;
 using Daltelor.MCore.Helpers;
@@ -16,10 +15,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Windows.Input;
 using Rg.Plugins.Popup.Pages;
 using static Daltelor.APSMobile.Portable.Enumerations;
-using Daltelor.APSMobile.Portable.ViewModels.Settings;
-using Daltelor.MCore.Attributes;
 using Daltelor.MCore.Enumerations;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Services;
 using Daltelor.MCore.ViewModels;
@@ -28,7 +24,6 @@ using MonkeyCache;
 using Daltelor.APSMobile.Portable.Helper;
 using Telerik.XamarinForms.Primitives;
 using Microsoft.AppCenter.Analytics;
-using static Daltelor.MCore.ResourceDictionaries.AppColor;
 using Rg.Plugins.Popup.Services;
 
 namespace Daltelor.APSMobile.Portable.ViewModels

@@ -1,7 +1,6 @@
 using Daltelor.MCore.ViewModels;
 using Daltelor.MCore.Helpers;
 using MonkeyCache.FileStore;
-using Daltelor.MCore.Models;
 using Daltelor.JALDARA.APIModels.OutputModels;
 
 namespace Daltelor.APSMobile.Portable.ViewModels

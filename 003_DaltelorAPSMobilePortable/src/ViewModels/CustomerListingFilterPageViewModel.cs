@@ -1,5 +1,4 @@
 using Daltelor.MCore.ViewModels;
-using Daltelor.Core.APIModels.InputModels;
 using Daltelor.Core.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;

@@ -1,7 +1,6 @@
 using Daltelor.APSMobile.Models;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.Models;
-using Daltelor.APSMobile.Portable.ViewModels.InventoryViewModel;
 using Daltelor.APSMobile.Portable.Views;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;

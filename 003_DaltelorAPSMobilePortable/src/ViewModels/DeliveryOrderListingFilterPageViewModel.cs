@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using Rg.Plugins.Popup.Services;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.Core.APIModels.OutputModels;
-using Daltelor.MCore.Enumerations.Services;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 
 using Daltelor.MCore.Helpers;
-using Daltelor.MCore.Enumerations.Services;
 using Daltelor.MCore.ViewModels;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels;

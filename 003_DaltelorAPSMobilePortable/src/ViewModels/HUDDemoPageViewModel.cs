@@ -1,10 +1,8 @@
 using Daltelor.MCore.ViewModels;
 using Daltelor.MCore.Helpers;
 using MonkeyCache.FileStore;
-using Daltelor.MCore.Models;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Xamarin.Forms;
-using Telerik.XamarinForms.InputControls;
 using static Daltelor.MCore.Helpers.Enumerations;
 using Daltelor.JALDARA.APIModels.OutputModels;
 

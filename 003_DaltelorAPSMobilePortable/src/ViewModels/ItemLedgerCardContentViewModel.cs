@@ -8,7 +8,6 @@ using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
-using Daltelor.Standard.Library.Models.Bases;
 
 namespace Daltelor.APSMobile.Portable.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.InputModels;
-using Daltelor.Core.APIModels.InputModels;
 using Daltelor.Core.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;

@@ -1,14 +1,10 @@
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.APSMobile.Portable.ViewModels.POSearch;
 using Daltelor.APSMobile.Portable.Views;
-using Daltelor.APSMobile.Portable.Views.Popup;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.Core.APIModels.OutputModels;
 using Daltelor.MCore.Enumerations.HUD;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
-using Daltelor.MCore.Views;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.Views;
 using Daltelor.Core.APIModels.OutputModels;
-using Daltelor.MCore.Models;
 using Daltelor.MCore.ViewModels;
 using System;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.Models;
-using Daltelor.APSMobile.Portable.ViewModels.Info;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;

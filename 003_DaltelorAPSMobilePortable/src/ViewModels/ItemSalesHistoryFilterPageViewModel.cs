@@ -10,8 +10,6 @@ using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.Core.APIModels.OutputModels;
 using Daltelor.MCore.Enumerations;
-using Daltelor.MCore.Events;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Services;

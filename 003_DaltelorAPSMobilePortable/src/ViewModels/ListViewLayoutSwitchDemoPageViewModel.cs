@@ -3,7 +3,6 @@ using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using System.Collections.Generic;
 using static Daltelor.MCore.Helpers.Enumerations;
-using Daltelor.MCore.Models;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.JALDARA.APIModels.InputModels;
 

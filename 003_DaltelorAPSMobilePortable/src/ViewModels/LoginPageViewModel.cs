@@ -13,7 +13,6 @@ using Xamarin.Forms;
 using Daltelor.MCore.Enumerations.HUD;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Helpers;
-using Daltelor.MCore.Extensions;
 using System.IO;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.APSMobile.Portable.Helper;

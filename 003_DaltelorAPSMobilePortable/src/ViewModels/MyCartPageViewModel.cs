@@ -1,8 +1,6 @@
-using Daltelor.APSMobile.Interfaces;
 using Daltelor.APSMobile.Models;
 using Daltelor.JALDARA.APIModels;
 using Daltelor.MCore.Controls;
-using Daltelor.MCore.Factories;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Services;
@@ -24,7 +22,6 @@ using Xamarin.Forms;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Enumerations;
-using Daltelor.MCore.Extensions;
 
 namespace Daltelor.APSMobile.Portable.ViewModels
 {

@@ -2,7 +2,6 @@
 
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.MCore.Enumerations.HUD;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ViewModels;

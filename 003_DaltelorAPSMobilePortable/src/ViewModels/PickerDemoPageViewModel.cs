@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MonkeyCache.FileStore;
-using Daltelor.MCore.Models;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.Core.APIModels.OutputModels;
 

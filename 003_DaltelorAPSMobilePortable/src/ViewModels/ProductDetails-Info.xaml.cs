@@ -1,6 +1,4 @@
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.APSMobile.Portable.PagesCSharp.Inventory.Stock.Cart;
-using Daltelor.APSMobile.Portable.PagesCSharp.Inventory.Stock.Images;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;

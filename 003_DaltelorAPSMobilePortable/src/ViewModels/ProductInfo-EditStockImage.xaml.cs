@@ -1,5 +1,4 @@
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.APSMobile.Portable.PagesCSharp.Inventory.Stock.Images;
 using Daltelor.APSMobile.Portable.ViewModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;

@@ -8,7 +8,6 @@ using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Services;
 using Daltelor.MCore.ViewModels;
-using Daltelor.Standard.Library.Helpers;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

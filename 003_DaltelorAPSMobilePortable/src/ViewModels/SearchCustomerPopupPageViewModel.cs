@@ -9,7 +9,6 @@ using Daltelor.APSMobile.Portable.Models;
 using Daltelor.JALDARA.APIModels;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ViewModels;

@@ -1,6 +1,4 @@
-using Daltelor.Core.APIModels.InputModels;
 using Daltelor.Core.APIModels.OutputModels;
-using Daltelor.MCore.Enumerations.Search;
 using Daltelor.MCore.ViewModels;
 using Rg.Plugins.Popup.Services;
 using System;

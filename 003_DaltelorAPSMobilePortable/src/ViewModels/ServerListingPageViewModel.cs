@@ -1,13 +1,11 @@
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Helpers.Models;
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.APSMobile.Portable.Resx;
 using Daltelor.MCore.Controls;
 using Daltelor.MCore.Enumerations;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ResourceDictionaries;
 using Daltelor.MCore.ViewModels;
-using Daltelor.Standard.Library.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.OutputModels;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ViewModels;

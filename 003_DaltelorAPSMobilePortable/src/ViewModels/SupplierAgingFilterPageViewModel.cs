@@ -1,6 +1,5 @@
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.ViewModels;
-using Daltelor.Core.APIModels.InputModels;
 using Daltelor.MCore.Enumerations.HUD;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ViewModels;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
-using Daltelor.MCore.Helpers.MessageHelper;
 using Daltelor.MCore.ViewModels;
 using Xamarin.Forms;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.MCore.Helpers;
-using Daltelor.MCore.Helpers.MessageHelper;
 using Daltelor.MCore.ViewModels;
 
 namespace Daltelor.APSMobile.Portable.ViewModels

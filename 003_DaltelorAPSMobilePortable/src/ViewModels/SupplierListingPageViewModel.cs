@@ -1,5 +1,4 @@
 using Daltelor.APSMobile.Models;
-using Daltelor.APSMobile.Portable.Controls;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.Models;
 using Daltelor.APSMobile.Portable.Views;

@@ -1,4 +1,3 @@
-using Daltelor.APSMobile.Portable.ServiceInterfaces;
 
 
 using Telerik.XamarinForms.Input;

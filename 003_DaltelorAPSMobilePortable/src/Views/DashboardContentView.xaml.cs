@@ -3,7 +3,6 @@ using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 using Daltelor.APSMobile.Portable.ViewModels;
 using Daltelor.APSMobile.Portable.Enumerations;
-using Daltelor.APSMobile.Portable.Helpers;
 using Daltelor.MCore.Services;
 using Daltelor.MCore.ViewModels;
 using Telerik.XamarinForms.Common;

@@ -1,4 +1,3 @@
-using Daltelor.APSMobile.Portable.Resources.Language;
 using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using Daltelor.APSMobile.Portable.Helpers;
 using Daltelor.APSMobile.Portable.Models;
 using Daltelor.APSMobile.Portable.ViewModels;
 using Xamarin.Forms;
@@ -7,9 +6,7 @@ using Daltelor.Core.APIModels;
 using Daltelor.MCore.ViewModels;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Services;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Controls;
-using Daltelor.APSMobile.Portable.ViewModels.Modals;
 
 namespace Daltelor.APSMobile.Portable.Views
 {

@@ -1,5 +1,3 @@
-using Daltelor.MCore.Analytics;
-using Daltelor.MCore.Events;
 using Daltelor.MCore.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

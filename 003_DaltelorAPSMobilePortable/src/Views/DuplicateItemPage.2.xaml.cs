@@ -1,6 +1,5 @@
 using Daltelor.APSMobile.Portable.ViewModels;
 
-using Daltelor.MCore.ScreenResolution;
 
 using Rg.Plugins.Popup.Pages;
 

@@ -1,5 +1,3 @@
-using Daltelor.APSMobile.Portable.Handlers;
-using Daltelor.APSMobile.Portable.ResourceDictionaries;
 using Daltelor.APSMobile.Portable.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -9,7 +9,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Permissions.Abstractions;
 using System.Runtime.CompilerServices;
-using Daltelor.APSMobile.Portable.Constants;
 using Xamarin.Essentials;
 
 namespace Daltelor.APSMobile.Portable.Views

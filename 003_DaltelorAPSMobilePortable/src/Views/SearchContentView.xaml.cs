@@ -1,6 +1,4 @@
 using Daltelor.APSMobile.Portable.ViewModels;
-using Daltelor.JALDARA.APIModels.Home;
-using Daltelor.MCore.Models.Common;
 using Daltelor.MCore.Services;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;

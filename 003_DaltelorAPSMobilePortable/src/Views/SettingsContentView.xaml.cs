@@ -1,7 +1,6 @@
 using Daltelor.APSMobile.Portable.Models;
 using Daltelor.APSMobile.Portable.ViewModels;
 using Daltelor.MCore.Helpers;
-using Daltelor.MCore.Models;
 using Daltelor.MCore.Services;
 using Daltelor.MCore.ViewModels;
 using Rg.Plugins.Popup.Services;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 using Daltelor.APSMobile.Portable.ViewModels;
 
-using Daltelor.MCore.Views;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Helpers;

@@ -1,6 +1,5 @@
 using Daltelor.JALDARA.APIModels;
 using Daltelor.APSMobile.Portable.ViewModels;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.ViewModels;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;

@@ -1,9 +1,6 @@
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.APSMobile.Portable.Resources;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
-using Daltelor.JALDARA.APIModels.UserDefinedFunction;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ViewModels;

@@ -1,4 +1,3 @@
-using Daltelor.APSMobile.Portable.Resources;
 using Daltelor.JALDARA.APIModels.OutputModels.Report;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ResourceDictionaries;
@@ -6,7 +5,6 @@ using Daltelor.MCore.ViewModels;
 using System;
 using System.Drawing;
 using System.Collections.ObjectModel;
-using Daltelor.JALDARA.APIModels.InputModels.Report;
 
 namespace Daltelor.APSMobile.Portable.ViewModels.DailySalesReport
 {

@@ -1,5 +1,4 @@
 using Daltelor.APSMobile.Portable.Helper;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.ViewModels;
 using System.Windows.Input;
 using Xamarin.Essentials;

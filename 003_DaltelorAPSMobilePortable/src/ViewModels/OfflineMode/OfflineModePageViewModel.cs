@@ -2,7 +2,6 @@ using Daltelor.APSMobile.Portable.Enumerations;
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.Views.OfflineMode;
 using Daltelor.JALDARA.APIModels.OutputModels;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.ViewModels;

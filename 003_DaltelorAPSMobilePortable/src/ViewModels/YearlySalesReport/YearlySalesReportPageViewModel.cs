@@ -1,6 +1,5 @@
 using Daltelor.JALDARA.APIModels.OutputModels.Report;
 using Daltelor.JALDARA.APIModels.OutputModels.Report.YearlySales;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 

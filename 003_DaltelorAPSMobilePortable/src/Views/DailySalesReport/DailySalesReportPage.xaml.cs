@@ -1,28 +1,13 @@
-using Daltelor.Core.APIModels.ServiceSalesOrder;
-using Daltelor.APSMobile.Portable.Validations;
 using Daltelor.MCore.Controls;
-using Daltelor.MCore.Extensions;
 using Daltelor.MCore.ResourceDictionaries;
-using Daltelor.APSMobile.Portable.Services;
-using Daltelor.APSMobile.Portable.Services.Helpers;
-using Daltelor.APSMobile.Portable.Services.WebService;
-using Daltelor.APSMobile.Portable.Services.Repositories;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Services;
-using Daltelor.APSMobile.Portable.Localization;
 using static Daltelor.MCore.Enumerations.Common;
-using Daltelor.JALDARA.APIModels.ServiceSalesOrder;
-using Daltelor.JALDARA.APIModels.ServicePurchaseOrder;
-using Daltelor.JALDARA.APIModels.ServiceAgent.Requests;
 using Telerik.XamarinForms.DataControls.ListView.Commands;
-using Daltelor.APSMobile.Portable.DataModelWrapper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Daltelor.APSMobile.Portable.ViewModels.SalesOrder;
-using SkiaSharp;
 using Daltelor.MCore.Enumerations;
 using System.Timers;
-using Daltelor.APSMobile.Portable.Constants;
 using Daltelor.MCore.ViewModels;
 using Daltelor.APSMobile.Portable.ViewModels.DailySalesReport;
 

@@ -1,4 +1,3 @@
-using Daltelor.MCore.Extensions;
 using System;
 using Daltelor.Standard.Library.Extensions;
 using Xamarin.Forms;
