@@ -437,7 +437,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                             {
                                 // The server is asked for delete validation before deleting. A
                                 // non-empty response body is the refusal text.
-                                var response = await ApiHelper.UniversalCallApiAsync(Enumerations.RequestMethod.GET, string.Format("api/v1.0/CashSales/GetDeleteValidation/{0}", mdlSelected.intCSNo));
+                                var response = await ApiHelper.UniversalCallApiAsync(MCore.Helpers.Enumerations.RequestMethod.Get, string.Format("api/v1.0/CashSales/GetDeleteValidation/{0}", mdlSelected.intCSNo), null);
                                 var validationResult = await response.Content.ReadAsStringAsync();
 
                                 if (!string.IsNullOrWhiteSpace(validationResult))

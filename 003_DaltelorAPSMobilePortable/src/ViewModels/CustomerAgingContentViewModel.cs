@@ -272,7 +272,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 }
                 else
                 {
-                    var httpRespMsg = await ApiHelper.UniversalCallApiAsync(RequestMethod.Get, string.Format("api/v1.0/Customer/GetCustomerPDChqDetails/{0}", SearchFilters.intCustID));
+                    var httpRespMsg = await ApiHelper.UniversalCallApiAsync(RequestMethod.Get, string.Format("api/v1.0/Customer/GetCustomerPDChqDetails/{0}", SearchFilters.intCustID), null);
                     result = await httpRespMsg.Content.ReadAsStringAsync();
                 }
 

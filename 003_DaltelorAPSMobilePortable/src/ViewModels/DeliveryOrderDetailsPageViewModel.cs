@@ -398,7 +398,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                     // state, so the dialogs that follow may appear over it.
                     await Task.Run(() =>
                     {
-                        hud.Show(HUDMaskType: Daltelor.MCore.Enumerations.HUD.MaskType.Black);
+                        hud.Show(maskType: Daltelor.MCore.Enumerations.HUD.MaskType.Black);
                     });
 
                     if (General != null && Items != null)

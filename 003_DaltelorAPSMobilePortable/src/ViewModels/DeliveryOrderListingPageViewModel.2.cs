@@ -599,7 +599,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                     if (!string.IsNullOrWhiteSpace(delete_reason) && !AppHelper.IsDemoApp && !IsOfflineMode)
                     {
                         //Perform server validation
-                        var response = await ApiHelper.UniversalCallApiAsync(MCore.Helpers.Enumerations.RequestMethod.Get, $"api/v1.0/DeliveryOrder/GetDeleteValidation/{mdlSelected.intDONo}");
+                        var response = await ApiHelper.UniversalCallApiAsync(MCore.Helpers.Enumerations.RequestMethod.Get, $"api/v1.0/DeliveryOrder/GetDeleteValidation/{mdlSelected.intDONo}", null);
 
                         var result = await response.Content.ReadAsStringAsync();
 

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using Daltelor.Core.APIModels.OutputModels;
 
 using Daltelor.MCore.Helpers;
+using Daltelor.MCore.ViewModels;
 using Daltelor.MCore.Interfaces;
 using Daltelor.JALDARA.APIModels;
 using Daltelor.JALDARA.APIModels.OutputModels;

@@ -118,7 +118,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             var hud = DependencyService.Get<IHUDService>();
             // The HUD is shown through Task.Run and is dismissed after the try/catch, so it also
             // closes when the search fails.
-            await Task.Run(() => hud.Show(null, type: Daltelor.MCore.Enumerations.HUD.MaskType.Black));
+            await Task.Run(() => hud.Show(null, maskType: Daltelor.MCore.Enumerations.HUD.MaskType.Black));
 
             try
             {

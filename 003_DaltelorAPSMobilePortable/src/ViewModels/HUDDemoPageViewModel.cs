@@ -3,7 +3,7 @@ using Daltelor.MCore.Helpers;
 using MonkeyCache.FileStore;
 using Daltelor.JALDARA.APIModels.InputModels;
 using Xamarin.Forms;
-using static Daltelor.MCore.Helpers.Enumerations;
+using Daltelor.MCore.Helpers.Enumerations;
 using Daltelor.JALDARA.APIModels.OutputModels;
 
 namespace Daltelor.APSMobile.Portable.ViewModels

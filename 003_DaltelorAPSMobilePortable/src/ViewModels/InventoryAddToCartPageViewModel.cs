@@ -163,7 +163,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             }
             catch (Exception ex)
             {
-                ex.LogAndAlert("Failed to select Suggested Price.");
+                ErrorHelper.LogAndAlert("Failed to select Suggested Price.", ex);
             }
         }
 
@@ -227,7 +227,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             }
             catch (Exception ex)
             {
-                ex.LogAndAlert("Failed to get Suggested Price List.");
+                ErrorHelper.LogAndAlert("Failed to get Suggested Price List.", ex);
             }
             finally
             {

@@ -100,7 +100,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    ex.LogAndAlert("Failed to add item into PO Basket.");
+                    ErrorHelper.LogAndAlert("Failed to add item into PO Basket.", ex);
                 }
             }
         }

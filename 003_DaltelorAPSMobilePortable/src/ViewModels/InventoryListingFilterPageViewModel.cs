@@ -153,7 +153,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             catch (Exception ex)
             {
                 // Show exception
-                ex.LogAndAlert("Failed to retrieve filtered data: " + ex.Message);
+                ErrorHelper.LogAndAlert("Failed to retrieve filtered data: " + ex.Message, ex);
             }
 
             // Dismiss loading indicator

@@ -55,7 +55,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         private ItemPurchaseBackOrderInputModel _searchFilters = new ItemPurchaseBackOrderInputModel
         {
             dtPeriodFrom = FilterHelper.GetMonthFrom(6),
-            dtPeriodTo = FilterHelper.GetMonthTo(),
+            dtPeriodTo = FilterHelper.GetMonthTo(1),
         };
         public ItemPurchaseBackOrderInputModel SearchFilters
         {

@@ -154,7 +154,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 			var hud = DependencyService.Get<MCore.Interfaces.IHUDService>();
 			// The HUD is shown on a worker thread, and the apply work starts without waiting for
 			// it to appear.
-			await Task.Run(() => { hud.Show(masktype: MaskType.Black); });
+			await Task.Run(() => { hud.Show(maskType: MaskType.Black); });
 			try
 			{
 				// Filters must be copied before the flag is computed and the parent searches,

@@ -1,6 +1,7 @@
 using Daltelor.APSMobile.Portable.Helper;
 using Daltelor.APSMobile.Portable.Views;
 using Daltelor.Core.APIModels.OutputModels;
+using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using System;
 using Xamarin.Forms;

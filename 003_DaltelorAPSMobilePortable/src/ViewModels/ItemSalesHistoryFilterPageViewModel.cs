@@ -215,7 +215,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             var hud = DependencyService.Get<IHUDService>();
             // The HUD is shown on a background task, and its Dismiss below runs after the catch,
             // so it closes on failure too.
-            await Task.Run(() => hud.Show(null, -1, HUD.MaskType.Black));
+            await Task.Run(() => hud.Show(null, -1, Daltelor.MCore.Enumerations.HUD.MaskType.Black));
 
             try
             {

@@ -2,7 +2,7 @@ using Daltelor.MCore.Enumerations;
 using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using System.Collections.Generic;
-using static Daltelor.MCore.Helpers.Enumerations;
+using Daltelor.MCore.Helpers.Enumerations;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Daltelor.JALDARA.APIModels.InputModels;
 
@@ -66,14 +66,14 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// </summary>
         public override void OnSwitchToLinearViewCommand()
         {
-            SelectedLayoutType = LayoutType.LinearView;
+            SelectedLayoutType = LayoutType.Linear;
             IsLinearViewVisible = false;
             IsGridViewVisible = true;
         }
 
         public override void OnSwitchToGridViewCommand()
         {
-            SelectedLayoutType = LayoutType.GridView;
+            SelectedLayoutType = LayoutType.Grid;
             IsGridViewVisible = false;
             IsLinearViewVisible = true;
         }

@@ -403,7 +403,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 // calling thread.
                 await Task.Run(() =>
                 {
-                    DependencyService.Get<IHUDService>().Show(iHUDMaskType: Daltelor.MCore.Enumerations.HUD.MaskType.None);
+                    DependencyService.Get<IHUDService>().Show(maskType: Daltelor.MCore.Enumerations.HUD.MaskType.None);
                 });
 
                 // Validation above has already used Items, so these null checks only ever guard

@@ -1,4 +1,5 @@
 using Daltelor.Core.APIModels.OutputModels;
+using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -272,7 +272,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 // repeated in finally, so a second tap can't open the viewer twice.
                 CommandHelper.RefreshCommandCanExecute(ViewImageCommand);
                 var navigationservice = DependencyService.Get<INavigationService>();
-                var nextPage = await navigationservice.NavigateToAsync<ViewStockImagePageViewModel>(refresCurrentPage: false, popstack: false);
+                var nextPage = await navigationservice.NavigateToAsync<ViewStockImagePageViewModel>(false, false);
                 var vm = nextPage.BindingContext as ViewStockImagePageViewModel;
                 if (vm != null)
                 {

@@ -42,7 +42,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             }
         }
 
-        public Models.CartModel Cart
+        public Daltelor.APSMobile.Models.CartModel Cart
         {
             get { return CartHelper.CurrentCart; }
         }

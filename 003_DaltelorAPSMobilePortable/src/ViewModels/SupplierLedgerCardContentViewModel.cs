@@ -143,7 +143,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                             string url = $"api/v1.0/Supplier/GetSupplierLedgerCard?intSuppID={SearchFilters.intSuppID}" +
                                          $"&dtTrxDateFrom={SearchFilters.dtTrxDateFrom:yyyy-MM-dd}&dtTrxDateTo={SearchFilters.dtTrxDateTo:yyyy-MM-dd}";
 
-                            Items = await MCore.Helpers.ApiHelper.GetAsync<List<SupplierLedgerCardOutputModel>>(url, cachePeriod: 300);
+                            Items = await MCore.Helpers.ApiHelper.GetAsync<List<SupplierLedgerCardOutputModel>>(url);
                         }
                     }
                     // Rows are always sorted by transaction date, whatever their source. A null

@@ -84,7 +84,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             // The HUD is shown from a worker task, which is awaited before the search starts.
             await Task.Run(() => 
             {
-                hud.Show(mask: MaskType.Black);
+                hud.Show(maskType: MaskType.Black);
             });
             try
             {

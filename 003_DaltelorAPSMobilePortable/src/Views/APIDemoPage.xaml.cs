@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlFilePath("Views\\Demo\\APIDemoPage.xaml")]
     public partial class APIDemoPage : Xamarin.Forms.ContentPage
     {
         /// <summary>

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CashSalesDetailsItemsContentView : ContentView
     {
         /// <summary>

@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CashSalesDetailsItemsContentView : ContentView
     {
-        public CashSalesDetailsItemsContentView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the swipe-action content for one list item: column 0 is left empty so the item
         /// itself stays visible, and the two fixed 90-unit columns hold the duplicate and delete

@@ -6,11 +6,6 @@ namespace Daltelor.APSMobile.Portable.Views
     [XamlFilePath("Views\\Customer\\CustomerDetails\\Elements\\CustomerDetailsAddressesContentView.xaml")]
     public partial class CustomerDetailsAddressesContentView : ContentView
     {
-        public CustomerDetailsAddressesContentView()
-        {
-            InitializeComponent();
-        }
-
         internal DataTemplate FirstCallableValueTemplate => CreateCallableValueTemplate();
 
         internal DataTemplate SecondCallableValueTemplate => CreateCallableValueTemplate();

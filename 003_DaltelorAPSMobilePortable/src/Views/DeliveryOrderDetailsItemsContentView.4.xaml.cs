@@ -6,11 +6,6 @@ namespace Daltelor.APSMobile.Portable.Views
 {
 	public partial class DeliveryOrderDetailsItemsContentView : ContentView
 	{
-		public DeliveryOrderDetailsItemsContentView ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// The view's own resources win over application resources. A missing key, or a value that
 		/// is not a Style, yields null, which leaves the control with its default look.

@@ -3,7 +3,6 @@ namespace Daltelor.APSMobile.Portable.Views
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 
-	[XamlFilePath("Views\\DeliveryOrder\\Details\\Elements\\DeliveryOrderDetailsItemsContentView.xaml")]
 	public partial class DeliveryOrderDetailsItemsContentView : ContentView
 	{
 		private View LoadItemSwipeContent()

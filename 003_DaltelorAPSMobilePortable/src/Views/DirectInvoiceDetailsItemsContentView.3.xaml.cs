@@ -8,14 +8,8 @@ using Telerik.XamarinForms.Primitives;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DirectInvoiceDetailsItemsContentView : ContentView
     {
-        public DirectInvoiceDetailsItemsContentView ()
-		{
-			InitializeComponent ();
-		}
-
         private sealed partial class ItemTemplateLoader
         {
             /// <summary>

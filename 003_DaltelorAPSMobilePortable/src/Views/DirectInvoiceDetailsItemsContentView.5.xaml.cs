@@ -1,4 +1,5 @@
 using Daltelor.MCore.ViewModels;
+using Daltelor.APSMobile.Portable.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

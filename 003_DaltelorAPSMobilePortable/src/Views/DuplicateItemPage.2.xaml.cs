@@ -12,28 +12,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DuplicateItemPage : PopupPage
     {
-        public DuplicateItemPage()
-        {
-            InitializeComponent();
-
-            // Rows are built in code on each template instantiation, so every cell gets its own
-            // layouts and gesture.
-            lstSuggestedPrice.ItemTemplate = new DataTemplate(CreateSuggestedPriceCell);
-
-            // Scaling applies only when the screen is not a decimal-ratio screen; the list height
-            // is raised further only on screens taller than the updated aspect ratio.
-            if (!ScreenRatio.CheckIfDecimalScreen())
-            {
-                pageScaleFrame.Scale = ScreenRatio.Ratio();
-
-                if (ScreenRatio.CurrentRatio() > ScreenRatio.UpdatedAspectRatio())
-                    this.lstSuggestedPrice.HeightRequest = 425 * ScreenRatio.Ratio();
-            }
-        }
-
         private object CreateSuggestedPriceCell()
         {
             var cell = new ListViewTemplateCell();

@@ -1,4 +1,5 @@
 using System;
+using Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Daltelor.APSMobile.Portable.ViewModels;
@@ -10,6 +11,10 @@ namespace Daltelor.APSMobile.Portable.Views
         public DuplicateItemPage()
         {
             InitializeComponent();
+
+            // Rows are built in code on each template instantiation, so every cell gets its own
+            // layouts and gesture.
+            lstSuggestedPrice.ItemTemplate = new DataTemplate(CreateSuggestedPriceCell);
         }
 
         protected override void OnAppearing()

@@ -7,10 +7,6 @@ namespace Daltelor.APSMobile.Portable.Views
     {
         #region 생성자..
 
-        public EditItemPage()
-        {
-            InitializeComponent();
-        }
 
         #endregion
 

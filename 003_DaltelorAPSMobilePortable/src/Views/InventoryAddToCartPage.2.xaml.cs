@@ -14,7 +14,6 @@ using Telerik.XamarinForms.Primitives;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InventoryAddToCartPage : Rg.Plugins.Popup.Pages.PopupPage
     {
         public static Page thisPage;

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ItemDetailsPriceQtyContentView : ContentView
     {
-        public ItemDetailsPriceQtyContentView()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateWarehouseQtyTemplate()
         {
             // The factory runs once per realized item, so each item gets its own fresh views;

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalesOrderDetailsItemsContentView : ContentView
     {
-        public SalesOrderDetailsItemsContentView()
-        {
-            InitializeComponent();
-        }
-
         private View CreateItemSwipeContent()
         {
             var itemList = FindByName("lvItem");

@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsContentView : ContentView
     {
-        public SettingsContentView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Order matters: the two styles must be added to Resources before any card is built, since
         /// CreateMenuCard looks them up by key.

@@ -7,11 +7,6 @@ namespace Daltelor.APSMobile.Portable.Views
     public partial class SupplierDetailsAddressesContentView : ContentView
     {
         /// <summary>
-        /// Initialize a new instance of <see cref="SupplierDetailsAddressesContentView" />
-        /// </summary>
-        public SupplierDetailsAddressesContentView() => this.XamlLoad();
-
-        /// <summary>
         /// Builds the template for a value that calls the supplier when tapped.
         /// </summary>
         private DataTemplate CreateCallSupplierTemplate()

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlFilePath("Views\\Home\\Elements\\TransactionsContentView.xaml")]
     public partial class TransactionsContentView : Xamarin.Forms.ContentView
     {
         /// <summary>

@@ -2,7 +2,6 @@ using Daltelor.MCore.Controls;
 using Daltelor.MCore.ResourceDictionaries;
 using Daltelor.MCore.Interfaces;
 using Daltelor.MCore.Services;
-using static Daltelor.MCore.Enumerations.Common;
 using Telerik.XamarinForms.DataControls.ListView.Commands;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

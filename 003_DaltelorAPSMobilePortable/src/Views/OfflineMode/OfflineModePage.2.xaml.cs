@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views.OfflineMode
 {
-	[XamlFilePath("Views\\OfflineMode\\OfflineModePage.xaml")]
 	public partial class OfflineModePage : ContentPage
 	{
 		/// <summary>

@@ -1,4 +1,5 @@
 using Daltelor.JALDARA.APIModels;
+using Daltelor.MCore.Helpers;
 using Daltelor.MCore.ViewModels;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

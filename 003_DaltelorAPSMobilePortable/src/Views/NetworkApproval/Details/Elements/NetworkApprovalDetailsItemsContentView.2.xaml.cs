@@ -13,11 +13,6 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
         private NetworkApprovalDetailsItemsContentView Page;
         private RadListView lvItem;
 
-        public NetworkApprovalDetailsItemsContentView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the view in code: a grid with a busy indicator and the item list, which is hidden
         /// whenever the view model reports an empty source.

@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NetworkApprovalDetailsItemsContentView : ContentView
     {
-        public NetworkApprovalDetailsItemsContentView()
-        {
-            InitializeComponent();
-        }
-
         private object FindStaticResource(string key)
         {
             // Local resources win over application ones; a key missing from both makes the
