@@ -9,6 +9,8 @@ namespace Daltelor.APSMobile.Portable.Views.OfflineMode
 {
 	public partial class OfflineModePage : ContentPage
 	{
+		private ContentPage thisPage;
+
 		/// <summary>
 		/// Builds the page in code. The view model is set before any card is built, so every
 		/// binding below resolves against it; page and app resources must already hold each style
