@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+// The phone stand-in and Xamarin.Forms are process-wide: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Daltelor.APSMobile.Tests
+{
+    /// <summary>
+    /// Each test gets an empty app data folder, a fresh company-server stand-in in-process as the
+    /// proxy of every HTTP call (so the demo server reaches it and the licence server is refused),
+    /// and the app started on the phone stand-in as the start program starts it.
+    /// </summary>
+    public abstract class PhoneTest : IDisposable
+    {
+        static readonly string DataRoot = Path.Combine(Path.GetTempPath(), "aps-tests-" + Environment.ProcessId);
+
+        protected readonly WebApplication Server;
+        protected PhoneHost.Phone Phone;
+
+        protected PhoneTest()
+        {
+            if (Directory.Exists(DataRoot))
+                Directory.Delete(DataRoot, true);
+            Directory.CreateDirectory(DataRoot);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataRoot);
+
+            Server = ApiServer.ApiServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            Server.StartAsync().GetAwaiter().GetResult();
+            HttpClient.DefaultProxy = new WebProxy(Server.Urls.First());
+        }
+
+        protected string StartApp()
+        {
+            Phone = Start.Program.StartPhone();
+            return Phone.Show();
+        }
+
+        protected string Run(string command) => Phone.Run(command);
+
+        public void Dispose()
+        {
+            Server.StopAsync().GetAwaiter().GetResult();
+        }
+    }
+}
