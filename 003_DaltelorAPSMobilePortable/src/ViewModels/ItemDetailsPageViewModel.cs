@@ -256,8 +256,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 ItemDetailsPage view = ThisPage as ItemDetailsPage;
                 if (view != null)
                 {
-                    view.SetInitialPosition();
-                    view.Translation();
+                    view.SetInitialPosition(false);
+                    view.Translation(false);
                 }
             }
             catch (Exception ex)
@@ -286,8 +286,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 ItemDetailsPage view = ThisPage as ItemDetailsPage;
                 if (view != null)
                 {
-                    view.SetInitialPosition();
-                    view.Translation();
+                    view.SetInitialPosition(false);
+                    view.Translation(false);
                 }
             }
             catch (Exception ex)

@@ -36,7 +36,7 @@ namespace Daltelor.APSMobile.Portable.Views
             Resources = new ResourceDictionary();
             NavigationPage.SetHasNavigationBar(this, false);
             Style = GetResource<Style>("SidePopupPageStyle");
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             Animation = new MoveAnimation
             {
                 PositionIn = MoveAnimationOptions.Right,
@@ -183,20 +183,9 @@ namespace Daltelor.APSMobile.Portable.Views
                 BorderLocation = Location.Top,
                 BorderColor = GetResource<Color>("SeparatorColor")
             };
-            var itemTemplate = new DataTemplate();
-            var footerTemplate = new DataTemplate();
-            itemTemplate.LoadTemplate = new SuggestedPriceItemTemplate
-            {
-                parentValues = new object[] { itemTemplate, lstSuggestedPrice, contentGrid, contentView, rootGrid, this },
-                root = this
-            }.LoadDataTemplate;
-            footerTemplate.LoadTemplate = new SuggestedPriceFooterTemplate
-            {
-                parentValues = new object[] { footerTemplate, lstSuggestedPrice, contentGrid, contentView, rootGrid, this },
-                root = this
-            }.LoadDataTemplate;
-            lstSuggestedPrice.ItemTemplate = itemTemplate;
-            lstSuggestedPrice.FooterTemplate = footerTemplate;
+            // The row is LoadDataTemplate (.xaml.g), the footer CreateSuggestedPricesTemplate (.3).
+            lstSuggestedPrice.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            lstSuggestedPrice.FooterTemplate = CreateSuggestedPricesTemplate();
             contentGrid.Children.Add(lstSuggestedPrice);
 
             // Buttons

@@ -11,6 +11,8 @@ using Xamarin.Forms.Internals;
 namespace Daltelor.APSMobile.Portable.Views {
     public partial class InventoryListingPage : ContentPage {
         private sealed partial class cn {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate() {
                 var cell = new ListViewTemplateCell();
                 // Each cell gets its own name scope, so names registered inside one cell do not

@@ -6,13 +6,17 @@ using Telerik.XamarinForms.Common;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlFilePath("Views\\Inventory\\InventoryListingPage.xaml")]
     public partial class InventoryListingPage : ContentPage
     {
         public InventoryListingPage()
         {
             TelerikFont.GetUseEmbeddedFont(this);
+            // The grid card (.2) is the item template that the layout trigger in the XAML swaps in.
+            Resources.Add("GridItemTemplate", new DataTemplate(() => new cn { parentValues = new object[] { this } }.LoadDataTemplate()));
             InitializeComponent();
+            lstStock.HeaderTemplate = CreateItemCountTemplate();
+            lstStock.FooterTemplate = LoadDataTemplate();
+            lstStock.ItemSwipeContentTemplate = new DataTemplate(() => new cp { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         #region methods

@@ -7,6 +7,8 @@ namespace Daltelor.APSMobile.Portable.Views {
 
         private sealed partial class cp {
 
+            internal object[] parentValues;
+
             internal object LoadDataTemplate() {
                 var rootGrid = new Grid {
                     VerticalOptions = LayoutOptions.FillAndExpand,

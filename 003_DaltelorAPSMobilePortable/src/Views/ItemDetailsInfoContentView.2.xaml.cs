@@ -10,9 +10,6 @@ namespace Daltelor.APSMobile.Portable.Views
 
     public partial class ItemDetailsInfoContentView : ContentView
     {
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        RadSlideView stockSlideView;
-
         void __InitComponentRuntime()
         {
             Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(ItemDetailsInfoContentView));

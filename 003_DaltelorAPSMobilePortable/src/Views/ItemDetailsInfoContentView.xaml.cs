@@ -11,6 +11,7 @@ namespace Daltelor.APSMobile.Portable.Views
         {
             // Must run first so XAML-declared elements exist before use.
             InitializeComponent();
+            stockSlideView.ItemTemplate = CreateStockImageTemplate();
         }
     }
 }

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace Daltelor.APSMobile.Portable.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\Inventory\\ItemDetails\\ItemDetailsPage.xaml")]
     public partial class ItemDetailsPage : ContentPage
     {
         public ItemDetailsPage()

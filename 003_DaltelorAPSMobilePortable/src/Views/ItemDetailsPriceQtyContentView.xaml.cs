@@ -12,6 +12,7 @@ namespace Daltelor.APSMobile.Portable.Views
         public ItemDetailsPriceQtyContentView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(lytWarehouseQty, CreateWarehouseQtyTemplate());
         }
     }
 }

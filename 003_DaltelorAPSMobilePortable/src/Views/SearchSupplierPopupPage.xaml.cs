@@ -7,12 +7,14 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlFilePath("Views\\Shared\\SearchSupplierPopupPage.xaml")]
     public partial class SearchSupplierPopupPage : PopupPage
     {
         public SearchSupplierPopupPage()
         {
             InitializeComponent();
+            lstSupplier.HeaderTemplate = new DataTemplate(() => new SupplierCountTemplate { root = this }.LoadDataTemplate());
+            lstSupplier.ItemTemplate = new DataTemplate(() => new SupplierItemTemplate { root = this }.LoadDataTemplate());
+            lstSupplier.FooterTemplate = new DataTemplate(() => new SupplierStatusTemplate { root = this }.LoadDataTemplate());
         }
 
         /// <summary>
