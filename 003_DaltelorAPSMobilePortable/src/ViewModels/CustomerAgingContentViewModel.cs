@@ -231,6 +231,12 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             InitCommands();
         }
 
+        protected override void InitCommands()
+        {
+            ViewPDChqDetailsCommand = new Command(OnViewPostDatedChequeCommand, CanExecute);
+            CallCustomerCommand = new Command<string>(OnCallCustomerCommand);
+        }
+
         private void OnCallCustomerCommand(string phoneNumber)
         {
             PhoneHelper.DialNumber(phoneNumber);

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlFilePath("Views\\Customer\\CustomerDetails\\Elements\\CustomerDetailsAddressesContentView.xaml")]
     public partial class CustomerDetailsAddressesContentView : ContentView
     {
         internal DataTemplate FirstCallableValueTemplate => CreateCallableValueTemplate();

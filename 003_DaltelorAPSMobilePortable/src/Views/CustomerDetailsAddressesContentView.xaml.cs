@@ -13,6 +13,8 @@ namespace Daltelor.APSMobile.Portable.Views
         {
             // Must run first; it builds the XAML-declared controls this view exposes.
             InitializeComponent();
+            BindableLayout.SetItemTemplate(lstOfficePhone, FirstCallableValueTemplate);
+            BindableLayout.SetItemTemplate(lstShipPhone, SecondCallableValueTemplate);
         }
     }
 }

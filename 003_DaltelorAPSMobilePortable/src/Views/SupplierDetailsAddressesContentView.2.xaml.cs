@@ -24,8 +24,8 @@ namespace Daltelor.APSMobile.Portable.Views
 
                 var tap = new TapGestureRecognizer();
                 // Each item's context is the bare value, so the command must be resolved through
-                // the page's BindingContext instead.
-                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.CallSupplierCommand", source: thisPage));
+                // this view's BindingContext instead.
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.CallSupplierCommand", source: this));
                 // The tapped value itself is passed to the command as its parameter.
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 label.GestureRecognizers.Add(tap);

@@ -12,6 +12,8 @@ namespace Daltelor.APSMobile.Portable.Views
         public SupplierDetailsAddressesContentView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(lstOfficePhone, CreateCallSupplierTemplate());
+            BindableLayout.SetItemTemplate(lstShipPhone, CreateCallSupplierTemplate());
         }
         #endregion
     }

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
-    [XamlFilePath("Views\\Supplier\\SupplierDetails\\Elements\\SupplierDetailsInfoContentView.xaml")]
     public partial class SupplierDetailsInfoContentView : Xamarin.Forms.ContentView
     {
         /// <summary>
