@@ -293,8 +293,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         private async Task<CashSalesGeneralOutputModel> GetOfflineOrderGeneralAsync()
         {
             string selectChild1 = Invariant(
-                $"SELECT\tcs.*\n" +
-                $"FROM\t\tmvwSal_CashSalesForOfflineTbl cs\n"
+                $"SELECT\tcs.*\nFROM\t\tmvwSal_CashSalesForOfflineTbl cs\n"
             );
             string filterChild1 = Invariant(
                 $"WHERE\t\tcs.intCSNo = ?\n"
@@ -305,8 +304,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         private async Task<List<CashSalesItemOutputModel>> GetOfflineOrderItemsAsync()
         {
             string selectChild2 = Invariant(
-                $"SELECT\tcsd.*\n" +
-                $"FROM\t\tmvwSal_CashSalesDetailsForOfflineTbl csd\n"
+                $"SELECT\tcsd.*\nFROM\t\tmvwSal_CashSalesDetailsForOfflineTbl csd\n"
             );
             string filterChild2 = Invariant(
                 $"WHERE\t\tcsd.intCSNo = ?\n"
@@ -317,8 +315,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         private async Task<CashSalesGeneralOutputModel> GetLocalOrderGeneralAsync()
         {
             string child1 = Invariant(
-                $"SELECT\tcs.*\n" +
-                $"FROM\t\tLocalCashSalesGeneralModel cs\n"
+                $"SELECT\tcs.*\nFROM\t\tLocalCashSalesGeneralModel cs\n"
             );
             string filterChild1 = Invariant(
                 $"WHERE\t\tcs.intCSNo = ?\n"
@@ -332,8 +329,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         private async Task<List<CashSalesItemOutputModel>> GetLocalOrderItemsAsync()
         {
             string child2 = Invariant(
-                $"SELECT\tcsd.*\n" +
-                $"FROM\t\tLocalCashSalesItemModel csd\n"
+                $"SELECT\tcsd.*\nFROM\t\tLocalCashSalesItemModel csd\n"
             );
             string filterChild2 = Invariant(
                 $"WHERE\t\tcsd.intCSNo = ?\n"

@@ -11,6 +11,8 @@ namespace Daltelor.APSMobile.Portable.Views
     {
         private sealed partial class ItemTemplateLoader
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one list row for the items list; each call returns a new cell, so rows never
             /// share label instances. Both lookups below throw KeyNotFoundException when a key or
@@ -208,9 +210,8 @@ namespace Daltelor.APSMobile.Portable.Views
             }
 
             /// <summary>
-            /// Searches the parent chain in the order given, so the nearest provider that defines
-            /// the key wins, then falls back to application resources. Providers whose resources
-            /// were never created are skipped without forcing them into existence.
+            /// Searches the parent chain in the order given, so the nearest parent whose resources
+            /// define the key wins, then falls back to application resources.
             /// </summary>
             private object FindResource(string key)
             {
@@ -218,7 +219,7 @@ namespace Daltelor.APSMobile.Portable.Views
                 {
                     foreach (var parent in parentValues)
                     {
-                        if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                        if (parent is VisualElement element && element.Resources.TryGetValue(key, out var value))
                         {
                             return value;
                         }
@@ -227,7 +228,7 @@ namespace Daltelor.APSMobile.Portable.Views
 
                 // Application.Current can be null, for example before the app object exists; then
                 // only the parents are searched and the lookup throws.
-                if (Application.Current != null && ((IResourcesProvider)Application.Current).IsResourcesCreated && Application.Current.Resources.TryGetValue(key, out var appValue))
+                if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out var appValue))
                 {
                     return appValue;
                 }

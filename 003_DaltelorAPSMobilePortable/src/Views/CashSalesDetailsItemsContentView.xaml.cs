@@ -3,6 +3,7 @@ using Daltelor.APSMobile.Portable.ViewModels;
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace Daltelor.APSMobile.Portable.Views
@@ -65,7 +66,7 @@ namespace Daltelor.APSMobile.Portable.Views
                     {
                         Property = RadListView.ItemTemplateProperty,
                         
-                        Value = ((DataTemplate)((ResourceDictionary)Application.Current.Resources)["CSDGhostItemTemplate"]),
+                        Value = new DataTemplate(() => new ItemTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate()),
                     },
                 }
             });
@@ -78,17 +79,18 @@ namespace Daltelor.APSMobile.Portable.Views
                 BackgroundColor = (Color)Application.Current.Resources["ListItemColor"],
             };
 
-            // These templates and colours are looked up in application resources. A missing key
-            // fails when the view is constructed.
-            this.lvItem.ItemTemplate = (DataTemplate)Application.Current.Resources[nameof(CashSalesDetailsItemContentView)];
-            this.lvItem.ItemSwipeContentTemplate = (DataTemplate)Application.Current.Resources["ItemSwipeContentTemplate"];
+            // These templates are built in code by the other parts of this class.
+            this.lvItem.ItemTemplate = new DataTemplate(LoadItemTemplate);
+            this.lvItem.ItemSwipeContentTemplate = new DataTemplate(LoadDataTemplate);
 
-            this.lvItem.FooterTemplate = (DataTemplate)Application.Current.Resources["FooterViewTemplate"];
+            this.lvItem.FooterTemplate = CreateItemsFooterTemplate();
         }
 
         private void InitializeComponent()
         {
             this.lvItem = new RadListView();
+            NameScope.SetNameScope(this, new NameScope());
+            NameScope.GetNameScope(this).RegisterName("lvItem", this.lvItem);
             Content = this.lvItem;
         }
     }

@@ -11,6 +11,8 @@ namespace Daltelor.APSMobile.Portable.Views
     {
         private sealed partial class dr
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one list row: a four-row grid with a header, three detail lines in column 0,
             /// and the discount block in column 1 beside rows 1 to 3.
@@ -176,17 +178,15 @@ namespace Daltelor.APSMobile.Portable.Views
             }
 
             /// <summary>
-            /// Mirrors StaticResource lookup: parentValues are searched in order, then application
-            /// resources. A provider whose resources were never created is skipped rather than
-            /// forcing them into existence.
+            /// Mirrors StaticResource lookup: the resources of parentValues are searched in order,
+            /// then application resources.
             /// </summary>
             private object FindResource(string key)
             {
                 foreach (var item in parentValues)
                 {
-                    if (item is IResourcesProvider provider
-                        && provider.IsResourcesCreated
-                        && provider.Resources.TryGetValue(key, out var value))
+                    if (item is VisualElement element
+                        && element.Resources.TryGetValue(key, out var value))
                     {
                         return value;
                     }

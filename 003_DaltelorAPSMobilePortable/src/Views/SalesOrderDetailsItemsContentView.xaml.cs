@@ -3,6 +3,7 @@ using Telerik.XamarinForms.Common;
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Daltelor.APSMobile.Portable.Views
 {
@@ -31,6 +32,8 @@ namespace Daltelor.APSMobile.Portable.Views
             {
                 StyleId = "lvItem"
             };
+            NameScope.SetNameScope(this, new NameScope());
+            NameScope.GetNameScope(this).RegisterName("lvItem", lvItem);
 
             lvItem.SetBinding(RadListView.ItemsSourceProperty, new Binding("ParentVM.Items", BindingMode.TwoWay));
             lvItem.SwipeOffset = new Thickness(0, 0, 180, 0);
@@ -48,7 +51,7 @@ namespace Daltelor.APSMobile.Portable.Views
             readOnlyTrigger.Setters.Add(new Setter
             {
                 Property = RadListView.ItemTemplateProperty,
-                Value = new DataTemplate(CreateReadOnlyItemView)
+                Value = new DataTemplate(() => new dr { parentValues = new object[] { this } }.LoadDataTemplate())
             });
             lvItem.Triggers.Add(readOnlyTrigger);
 
@@ -60,9 +63,9 @@ namespace Daltelor.APSMobile.Portable.Views
                 BackgroundColor = (Color)Application.Current.Resources["ListItemColor"]
             };
 
-            lvItem.ItemTemplate = new DataTemplate(CreateItemView);
-            lvItem.ItemSwipeContentTemplate = new DataTemplate(CreateItemSwipeContentView);
-            lvItem.FooterTemplate = new DataTemplate(CreateFooterView);
+            lvItem.ItemTemplate = CreateItemTemplate();
+            lvItem.ItemSwipeContentTemplate = new DataTemplate(CreateItemSwipeContent);
+            lvItem.FooterTemplate = new DataTemplate(LoadItemsStatusTemplate);
 
             Content = lvItem;
         }
