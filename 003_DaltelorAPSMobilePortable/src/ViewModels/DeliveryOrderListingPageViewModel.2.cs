@@ -681,7 +681,20 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
             // This count query returns the total of offline delivery orders, read from the first
             // row.
-            mdlItems = await OfflineDataHelper.SharedOfflineQueryAsync<RecordCount>();
+            var searchKey = $"%{SearchFilters.varSearchKey}%";
+            mdlItems = await OfflineDataHelper.SharedOfflineQueryAsync<RecordCount>(
+            @"SELECT COUNT(*) AS intRecordCount
+            FROM vwSal_DOTblForLPListing d
+            LEFT JOIN vwActiveSal_CustomerTbl c ON d.intCustID = c.intCustID
+            WHERE d.blnIsDirectIV LIKE 'FALSE'
+            AND (
+                d.varTrxNo LIKE ?
+                OR d.charRef LIKE ?
+                OR d.varCustNm LIKE ?
+                OR c.varCustShortNm LIKE ?
+                OR d.varRefNo LIKE ?
+                OR d.varCustOrderNo LIKE ?
+            ) AND (? = 0 OR d.BitIsDelete = 0)", searchKey, searchKey, searchKey, searchKey, searchKey, searchKey, SearchFilters.bitIsActive);
 
             if (mdlItems != null && mdlItems.Count > 0)
             {
@@ -698,7 +711,32 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
             // The offline list query may return null. Search treats a null or empty list as no
             // rows.
-            mdlItems = await OfflineDataHelper.SharedOfflineQueryAsync<DeliveryOrderListingOutputModel>();
+            var searchKey = $"%{SearchFilters.varSearchKey}%";
+            mdlItems = await OfflineDataHelper.SharedOfflineQueryAsync<DeliveryOrderListingOutputModel>(
+            @"SELECT
+                d.intDONo
+                , d.dtCustDODate
+                , d.varTrxNo
+                , c.varCustShortNm
+                , c.charCustType
+                , d.charRef
+                , d.decDOAfterCalcAmt
+                , d.BitIsDelete AS bitIsDelete
+                , CASE WHEN d.BitIsDelete = 0 THEN 'ACTIVE' ELSE 'DELETED' END AS varTrxStatus
+            FROM vwSal_DOTblForLPListing d
+            LEFT JOIN vwActiveSal_CustomerTbl c ON d.intCustID = c.intCustID
+            WHERE d.blnIsDirectIV LIKE 'FALSE'
+            AND (
+                d.varTrxNo LIKE ?
+                OR d.charRef LIKE ?
+                OR d.varCustNm LIKE ?
+                OR c.varCustShortNm LIKE ?
+                OR d.varRefNo LIKE ?
+                OR d.varCustOrderNo LIKE ?
+            ) AND (? = 0 OR d.BitIsDelete = 0)
+            ORDER BY d.dtCustDODate DESC, d.intDONo DESC
+            LIMIT ?, ?", searchKey, searchKey, searchKey, searchKey, searchKey, searchKey, SearchFilters.bitIsActive,
+            (SearchFilters.intCurrentPageNo - 1) * SearchFilters.intCountPerPage, SearchFilters.intCountPerPage);
 
             return mdlItems;
         }

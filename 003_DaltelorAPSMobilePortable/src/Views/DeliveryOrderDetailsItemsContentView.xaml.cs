@@ -49,7 +49,7 @@ namespace Daltelor.APSMobile.Portable.Views
 			// Read-only orders get an 80 bottom margin instead of the default 120.
 			readOnlyTrigger.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 0, 80) });
 
-			var readOnlyTemplateLoader = new bf { root = this };
+			var readOnlyTemplateLoader = new ItemTemplateLoader { root = this };
 			var readOnlyItemTemplate = new DataTemplate(readOnlyTemplateLoader.LoadDataTemplate);
 			var readOnlyItemTemplateSetter = new Setter { Property = RadListView.ItemTemplateProperty, Value = readOnlyItemTemplate };
 			// The loader receives its template, setter, trigger, list and this view before the
@@ -66,25 +66,16 @@ namespace Daltelor.APSMobile.Portable.Views
 				BackgroundColor = (Color)Application.Current.Resources["ListItemColor"],
 			};
 
-			var itemTemplateLoader = new bg { root = this };
-			var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
-			itemTemplateLoader.parentValues = new object[] { itemTemplate, lvItem, this };
-			lvItem.ItemTemplate = itemTemplate;
+			lvItem.ItemTemplate = new DataTemplate(CreateItemTemplateCell);
 
-			var swipeTemplateLoader = new bh { root = this };
-			var swipeTemplate = new DataTemplate(swipeTemplateLoader.LoadDataTemplate);
-			swipeTemplateLoader.parentValues = new object[] { swipeTemplate, lvItem, this };
-			lvItem.ItemSwipeContentTemplate = swipeTemplate;
+			lvItem.ItemSwipeContentTemplate = new DataTemplate(LoadItemSwipeContent);
 
-			var footerTemplateLoader = new bi { root = this };
-			var footerTemplate = new DataTemplate(footerTemplateLoader.LoadDataTemplate);
-			footerTemplateLoader.parentValues = new object[] { footerTemplate, lvItem, this };
-			lvItem.FooterTemplate = footerTemplate;
+			lvItem.FooterTemplate = new DataTemplate(new ItemsStatusTemplate().LoadDataTemplate);
 
 			Content = lvItem;
 		}
 
-		private sealed partial class bf
+		private sealed partial class ItemTemplateLoader
 		{
 			internal object[] parentValues;
 			internal DeliveryOrderDetailsItemsContentView root;

@@ -5,6 +5,10 @@ namespace Daltelor.APSMobile.Portable.Views {
     
     public partial class DirectInvoiceDetailsGeneralContentView : Xamarin.Forms.ContentView {
         
+        private Telerik.XamarinForms.Input.RadButton CustomerPickerButton;
+        
+        private Picker cmbRefCode;
+        
         /// <summary>
         /// Local styles go into Resources before any control is built, since each control's Style
         /// lookup resolves through this dictionary first.
@@ -14,7 +18,7 @@ namespace Daltelor.APSMobile.Portable.Views {
             Resources = resources;
 
             Style formCardViewStyle = new Style(typeof(Daltelor.MCore.Controls.CardView));
-            formCardViewStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(14d, 3d, 14d, 3d) });
+            formCardViewStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(14d, 3d, 14d, 3d) });
             resources.Add("FormCardViewStyle", formCardViewStyle);
 
             Style formCardHeaderLabelStyle = new Style(typeof(Label));

@@ -10,6 +10,8 @@ namespace Daltelor.APSMobile.Portable.Views
     {
         private sealed partial class bu
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one row of the list: a four-row, two-column card with the item code and
             /// ordered quantity across the top, description, model and brand down the left, and the
@@ -175,10 +177,7 @@ namespace Daltelor.APSMobile.Portable.Views
                 // one of the same key further out.
                 foreach (var parent in parentValues)
                 {
-                    // IsResourcesCreated is checked first so the lookup reads only dictionaries
-                    // that already exist and does not create an empty one on a parent that never
-                    // declared resources.
-                    if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                    if (parent is VisualElement element && element.Resources.TryGetValue(key, out var value))
                         return (Style)value;
                 }
                 // The application dictionary is the last fallback; with no current application

@@ -12,6 +12,8 @@ namespace Daltelor.APSMobile.Portable.Views
     {
         private sealed partial class ItemTemplateLoader
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds the row template in code and returns a new cell on each call. Every control
             /// and binding is fresh per cell.

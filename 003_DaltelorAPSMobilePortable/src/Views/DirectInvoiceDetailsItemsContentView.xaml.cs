@@ -25,6 +25,10 @@ namespace Daltelor.APSMobile.Portable.Views
             BindingContext = new DirectInvoiceDetailsItemsContentViewModel { Title = "Items" };
 
             lvItem = new RadListView { StyleId = "lvItem" };
+            // The row templates find the list by name, as in a compiled XAML name scope.
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("lvItem", lvItem);
             lvItem.SetBinding(RadListView.ItemsSourceProperty, new Binding("ParentVM.Items", BindingMode.TwoWay));
             lvItem.SwipeOffset = new Thickness(0, 0, 180, 0);
             lvItem.SwipeThreshold = 10;
@@ -39,7 +43,7 @@ namespace Daltelor.APSMobile.Portable.Views
                 Value = "True"
             };
             readOnlyTrigger.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 0, 80) });
-            readOnlyTrigger.Setters.Add(new Setter { Property = RadListView.ItemTemplateProperty, Value = new DataTemplate(CreateReadOnlyItemTemplate) });
+            readOnlyTrigger.Setters.Add(new Setter { Property = RadListView.ItemTemplateProperty, Value = new DataTemplate(new bu { parentValues = new object[] { lvItem, this } }.LoadDataTemplate) });
             lvItem.Triggers.Add(readOnlyTrigger);
 
             lvItem.ItemStyle = new ListViewItemStyle
@@ -50,9 +54,9 @@ namespace Daltelor.APSMobile.Portable.Views
                 BackgroundColor = (Color)GetResource("ListItemColor")
             };
 
-            lvItem.ItemTemplate = new DataTemplate(CreateItemTemplate);
-            lvItem.ItemSwipeContentTemplate = new DataTemplate(CreateItemSwipeContentTemplate);
-            lvItem.FooterTemplate = new DataTemplate(CreateFooterTemplate);
+            lvItem.ItemTemplate = new DataTemplate(new ItemTemplateLoader { parentValues = new object[] { lvItem, this } }.LoadDataTemplate);
+            lvItem.ItemSwipeContentTemplate = new DataTemplate(LoadDataTemplate);
+            lvItem.FooterTemplate = new DataTemplate(CreateItemsFooterView);
 
             Content = lvItem;
         }

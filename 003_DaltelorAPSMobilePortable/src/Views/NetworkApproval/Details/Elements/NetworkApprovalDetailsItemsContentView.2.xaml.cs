@@ -20,6 +20,10 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
         private void InitializeComponent()
         {
             Page = this;
+            // The row template finds "Page" and "lvItem" by name, as in a compiled XAML name scope.
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("Page", Page);
 
             BindingContext = new NetworkApprovalDetailsItemsContentViewModel { Title = "Items" };
 
@@ -55,6 +59,7 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
             grid.Children.Add(activityIndicator);
 
             lvItem = new RadListView();
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("lvItem", lvItem);
             lvItem.SetBinding(RadListView.ItemsSourceProperty, "Source", BindingMode.TwoWay);
             lvItem.SetBinding(IsVisibleProperty, new Binding("IsSourceEmpty", converter: (IValueConverter)appResources["InvertedBooleanConverter"]));
             lvItem.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.None;
@@ -65,8 +70,8 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
                 BorderColor = (Color)appResources["SeparatorColor"],
                 BackgroundColor = (Color)appResources["ListItemColor"]
             };
-            lvItem.ItemTemplate = new DataTemplate(LoadItemTemplate);
-            lvItem.ItemSwipeContentTemplate = new DataTemplate(LoadItemSwipeTemplate);
+            lvItem.ItemTemplate = new DataTemplate(new gb { parentValues = new object[] { lvItem, grid, this } }.LoadDataTemplate);
+            lvItem.ItemSwipeContentTemplate = CreateDeleteSwipeTemplate();
             grid.Children.Add(lvItem);
 
             Content = grid;

@@ -9,6 +9,8 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
     {
         private sealed partial class gb
         {
+            internal object[] parentValues;
+
             #region Methods
 
             /// <summary>
