@@ -54,6 +54,8 @@ namespace Daltelor.APSMobile.Portable
             Resources["SubTabViewHeaderTemplate"] = Resources["BasicHeaderTemplate"];
             Resources["TabViewHeaderTemplate"] = TabHeaderTemplate;
             Resources["ListViewGroupHeaderForDateTemplate"] = new DataTemplate(LoadGroupHeaderForDateTemplate);
+            // Its converter shows a header that is not a date as it is.
+            Resources["ListViewGroupHeaderTemplate"] = Resources["ListViewGroupHeaderForDateTemplate"];
         }
 
         void InitializeDependencies()
