@@ -21,7 +21,7 @@ namespace PhoneHost
         static MainThread s_main;
 
         List<Page> _shown = new List<Page>();
-        readonly List<object> _dialogs = new List<object>(); // AlertArguments, ActionSheetArguments or PromptArguments; newest last
+        readonly List<(Page Page, object Args)> _dialogs = new List<(Page, object)>(); // AlertArguments, ActionSheetArguments or PromptArguments and the page that opened them; newest last
         string _promptText;
         readonly List<string> _notes = new List<string>(); // toasts, opened links, errors: shown once
         string _busy;
@@ -81,9 +81,9 @@ namespace PhoneHost
                     Device.SetIdiom(TargetIdiom.Phone);
                     Device.SetFlags(new string[0]);
                     DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-                    MessagingCenter.Subscribe<Page, AlertArguments>(s_subscriber, Page.AlertSignalName, (page, args) => Current?._dialogs.Add(args));
-                    MessagingCenter.Subscribe<Page, ActionSheetArguments>(s_subscriber, Page.ActionSheetSignalName, (page, args) => Current?._dialogs.Add(args));
-                    MessagingCenter.Subscribe<Page, PromptArguments>(s_subscriber, Page.PromptSignalName, (page, args) => Current?.OpenPrompt(args));
+                    MessagingCenter.Subscribe<Page, AlertArguments>(s_subscriber, Page.AlertSignalName, (page, args) => Current?._dialogs.Add((page, args)));
+                    MessagingCenter.Subscribe<Page, ActionSheetArguments>(s_subscriber, Page.ActionSheetSignalName, (page, args) => Current?._dialogs.Add((page, args)));
+                    MessagingCenter.Subscribe<Page, PromptArguments>(s_subscriber, Page.PromptSignalName, (page, args) => Current?.OpenPrompt(page, args));
                     PopupNavigation.Instance.StackChanged += (sender, e) => Current?.UpdatePages();
                     return 0;
                 });
@@ -207,7 +207,17 @@ namespace PhoneHost
             return pages;
         }
 
-        internal object Dialog => _dialogs.LastOrDefault();
+        // The newest open dialog of a page that is still in the app; a page that was taken off the screen for good
+        // (e.g. the splash page once MainPage is replaced) keeps its dialog waiting, unseen.
+        internal object Dialog => _dialogs.LastOrDefault(d => InApp(d.Page)).Args;
+
+        static bool InApp(Page page)
+        {
+            Element element = page;
+            while (element?.Parent != null)
+                element = element.Parent;
+            return page == null || element is Application;
+        }
 
         // After each piece of work: pages that are gone get Disappearing, new ones are enabled and get Appearing.
         void UpdatePages()
@@ -253,9 +263,9 @@ namespace PhoneHost
             catch (Exception e) { Report(e); }
         }
 
-        void OpenPrompt(PromptArguments args)
+        void OpenPrompt(Page page, PromptArguments args)
         {
-            _dialogs.Add(args);
+            _dialogs.Add((page, args));
             _promptText = args.InitialValue;
         }
 
@@ -309,7 +319,7 @@ namespace PhoneHost
         void Answer(string button)
         {
             object dialog = Dialog;
-            _dialogs.Remove(dialog);
+            _dialogs.RemoveAll(d => d.Args == dialog);
             switch (dialog)
             {
                 case AlertArguments alert:
