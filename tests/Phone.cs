@@ -43,6 +43,26 @@ namespace Daltelor.APSMobile.Tests
 
         protected string Run(string command) => Phone.Run(command);
 
+        /// <summary>
+        /// Starts the app and opens a page behind the licence check, as tries and tests begin.
+        /// </summary>
+        protected string StartAt(Func<Xamarin.Forms.Page> page)
+        {
+            StartApp();
+            Phone.MainThread.Invoke(() => Xamarin.Forms.Application.Current.MainPage = page());
+            return Run("show");
+        }
+
+        /// <summary>
+        /// From the register page: preview demo, then sign in as the demo user.
+        /// </summary>
+        protected string SignInToDemo()
+        {
+            StartAt(() => new Daltelor.APSMobile.Portable.Views.DeviceRegisterPage());
+            Run("tap PREVIEW DEMO");
+            return Run("tap LOGIN");
+        }
+
         public void Dispose()
         {
             Server.StopAsync().GetAwaiter().GetResult();

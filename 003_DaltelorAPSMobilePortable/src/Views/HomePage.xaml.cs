@@ -47,7 +47,7 @@ namespace Daltelor.APSMobile.Portable.Views
 		{
 			iconLabel.TextColor = (Color)Application.Current.Resources["FooterIconButtonHighlightColor"];
 			iconLabel.FontSize = 22;
-			iconLabel.FontFamily = (OnPlatform<string>)Application.Current.Resources["FAProSolidFont"];
+			iconLabel.FontFamily = (string)Application.Current.Resources["FAProSolidFont"];
 			textLabel.TextColor = (Color)Application.Current.Resources["FooterIconButtonHighlightColor"];
 
 			// The chosen labels are excluded here so the reset does not overwrite the highlight
@@ -56,7 +56,7 @@ namespace Daltelor.APSMobile.Portable.Views
 			{
 				label.TextColor = (Color)Application.Current.Resources["FooterIconButtonColor"];
 				label.FontSize = 22;
-				label.FontFamily = (OnPlatform<string>)Application.Current.Resources["FAProLightFont"];
+				label.FontFamily = (string)Application.Current.Resources["FAProLightFont"];
 			}
 
 			foreach (Label label in _buttonCaptions.Except(new List<Label> { iconLabel, textLabel }))
