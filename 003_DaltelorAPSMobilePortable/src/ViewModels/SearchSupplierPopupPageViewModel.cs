@@ -126,6 +126,11 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
         #region Commands
 
+        protected override void InitCommands()
+        {
+            SelectCommand = new Command(OnSelectCommand);
+        }
+
         protected override async void OnSearchCommand()
         {
             await Search();
