@@ -65,6 +65,9 @@ namespace ApiServer
 
             LoginRoutes.Map(app, store);
             ComboBoxRoutes.Map(app, store);
+            InventoryRoutes.Map(app, store);
+            CustomerRoutes.Map(app, store);
+            SupplierRoutes.Map(app, store);
 
             return app;
         }
