@@ -65,6 +65,8 @@ namespace ApiServer
 
             LoginRoutes.Map(app, store);
             ComboBoxRoutes.Map(app, store);
+            DocumentRoutes.Map(app, store);
+            NetworkApprovalRoutes.Map(app, store);
 
             return app;
         }
