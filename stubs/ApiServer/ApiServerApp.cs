@@ -68,6 +68,8 @@ namespace ApiServer
             InventoryRoutes.Map(app, store);
             CustomerRoutes.Map(app, store);
             SupplierRoutes.Map(app, store);
+            DocumentRoutes.Map(app, store);
+            NetworkApprovalRoutes.Map(app, store);
 
             return app;
         }
