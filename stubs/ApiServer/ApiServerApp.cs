@@ -65,6 +65,8 @@ namespace ApiServer
 
             LoginRoutes.Map(app, store);
             ComboBoxRoutes.Map(app, store);
+            DashboardRoutes.Map(app, store);
+            ReportRoutes.Map(app, store);
 
             return app;
         }
