@@ -70,6 +70,8 @@ namespace ApiServer
             SupplierRoutes.Map(app, store);
             DocumentRoutes.Map(app, store);
             NetworkApprovalRoutes.Map(app, store);
+            DashboardRoutes.Map(app, store);
+            ReportRoutes.Map(app, store);
 
             return app;
         }
