@@ -17,12 +17,26 @@ namespace ApiServer
         /// <summary>Sales invoices issued before the documents the app saves (the sales history of the seed).</summary>
         public List<SalesInvoiceRecord> SalesInvoices { get; set; } = new List<SalesInvoiceRecord>();
 
-        public CustomerRecord CustomerOf(long intCustID) => Customers.FirstOrDefault(c => c.intCustID == intCustID);
+        public CustomerRecord FindCustomer(long intCustID) => Customers.FirstOrDefault(c => c.intCustID == intCustID);
+
+        /// <summary>
+        /// Fills what the seed keeps relative to the load day: the expiry of the additional credit
+        /// limit and payment term. (The seeded sales invoices are numbered with the documents.)
+        /// </summary>
+        public void PrepareCustomers()
+        {
+            foreach (var c in Customers.Where(c => c.intAdtnDaysAhead > 0))
+            {
+                c.Info.dtAdtnCreditLimitExpDate = SeedDate.DaysAgo(-c.intAdtnDaysAhead);
+                c.Info.dtAdtnPayTermExpDate = SeedDate.DaysAgo(-c.intAdtnDaysAhead);
+            }
+        }
 
         /// <summary>
         /// Every sale of an item, newest first: the lines of the seeded invoices and of the store's
-        /// delivery orders, cash sales and direct invoices (not deleted). Documents carry no
-        /// warehouse, so their lines count as sold from the main warehouse; the salesman is the customer's.
+        /// delivery orders, cash sales and direct invoices (not deleted; an invoice made from a
+        /// delivery order is left out, the delivery order counts). Documents carry no warehouse, so
+        /// their lines count as sold from the main warehouse; the salesman is the customer's.
         /// </summary>
         public List<SalesLine> SalesLines(long intInvID)
         {
@@ -32,23 +46,11 @@ namespace ApiServer
                 foreach (var l in inv.Lines.Where(l => l.intInvID == intInvID))
                     lines.Add(NewSalesLine("IV", inv.intTrxNo, inv.varTrxNo, inv.dtTrxDate, inv.intCustID, inv.intWarehouseID, l.decQty, l.decUnitPrice));
             }
-            foreach (DeliveryOrderOutputModel d in DeliveryOrders)
+            foreach (var d in AllDocuments().Where(d => d.Module != "SO" && !d.IsDeleted && !IsInvoiceOfDelivery(d)))
             {
-                if (d.General == null || IsDeletedDoc(d.General.blnIsDelete)) continue;
-                foreach (var l in (d.Items ?? new System.Collections.ObjectModel.ObservableCollection<DeliveryOrderItemOutputModel>()).Where(l => l.intInvID == intInvID))
-                    lines.Add(NewSalesLine("DO", d.General.intDONo, DocTrxNo(d, "DO", d.General.intDONo), d.General.dtCustDODate, d.General.intCustID, MainWarehouseID, l.decOrderQty, l.decUnitPrice));
-            }
-            foreach (CashSalesOutputModel c in CashSales)
-            {
-                if (c.General == null || IsDeletedDoc(c.General.blnIsDelete)) continue;
-                foreach (var l in (c.Items ?? new System.Collections.ObjectModel.ObservableCollection<CashSalesItemOutputModel>()).Where(l => l.intInvID == intInvID))
-                    lines.Add(NewSalesLine("CS", c.General.intCSNo, DocTrxNo(c, "CS", c.General.intCSNo), c.General.dtTransactionDate, c.General.intCustID, MainWarehouseID, l.decOrderQty, l.decUnitPrice));
-            }
-            foreach (DirectInvoiceOutputModel i in DirectInvoices)
-            {
-                if (i.General == null || IsDeletedDoc(i.General.blnIsDelete)) continue;
-                foreach (var l in (i.Items ?? new System.Collections.ObjectModel.ObservableCollection<DirectInvoiceItemOutputModel>()).Where(l => l.intInvID == intInvID))
-                    lines.Add(NewSalesLine("IV", i.General.intDONo, DocTrxNo(i, "IV", i.General.intDONo), i.General.dtCustDODate, i.General.intCustID, MainWarehouseID, l.decOrderQty, l.decUnitPrice));
+                string type = d.Module == "DI" ? "IV" : d.Module;
+                foreach (var l in d.Lines().Where(l => l.intInvID == intInvID))
+                    lines.Add(NewSalesLine(type, d.DocNo, d.State.varTrxNo, d.DocDate, d.CustID, MainWarehouseID, l.decOrderQty, l.decUnitPrice));
             }
             return lines.OrderByDescending(l => l.dtTrxDate).ThenByDescending(l => l.varTrxNo).ToList();
         }
@@ -57,26 +59,25 @@ namespace ApiServer
         public List<SalesOrderLine> SalesOrderLines(long intInvID)
         {
             var lines = new List<SalesOrderLine>();
-            foreach (SalesOrderOutputModel so in SalesOrders)
+            foreach (var so in SalesOrders.Cast<IDocumentRecord>().Where(d => !d.IsDeleted))
             {
-                if (so.General == null || IsDeletedDoc(so.General.blnIsDelete)) continue;
-                var cust = CustomerOf(so.General.intCustID);
-                foreach (var l in (so.Items ?? new System.Collections.ObjectModel.ObservableCollection<SalesOrderItemOutputModel>()).Where(l => l.intInvID == intInvID))
+                var cust = FindCustomer(so.CustID);
+                foreach (var l in so.Lines().Where(l => l.intInvID == intInvID))
                 {
                     lines.Add(new SalesOrderLine
                     {
-                        varTrxNo = string.IsNullOrEmpty(so.General.varTrxNo) ? DocTrxNo(so, "SO", so.General.intSONo) : so.General.varTrxNo,
-                        dtSODate = so.General.dtSODate,
-                        intCustID = so.General.intCustID,
-                        charRef = cust?.Info.charRef ?? so.General.charRef,
-                        varCustNm = cust?.Info.varCustNm ?? so.General.varCustShortNm,
-                        varCustShortNm = cust?.Info.varCustShortNm ?? so.General.varCustShortNm,
-                        charCurrCode = so.General.charCurrCode ?? cust?.Info.charCurrCode,
+                        varTrxNo = so.State.varTrxNo,
+                        dtSODate = so.DocDate,
+                        intCustID = so.CustID,
+                        charRef = cust?.Info.charRef ?? so.State.charRef,
+                        varCustNm = cust?.Info.varCustNm ?? so.CustShortNm,
+                        varCustShortNm = cust?.Info.varCustShortNm ?? so.CustShortNm,
+                        charCurrCode = so.CurrCode ?? cust?.Info.charCurrCode,
                         intSalManID = cust?.intSalManID ?? 0,
                         intWarehouseID = MainWarehouseID,
-                        decTotalAmt = so.General.decTotalAmt,
+                        decTotalAmt = so.NetAmt,
                         decOrderQty = l.decOrderQty,
-                        decOSQty = Math.Max(0, l.decOSQty),
+                        decOSQty = Math.Max(0, l.decOrderQty - DeliveredQty(l.intSODetailsNo)),
                         decUnitPrice = l.decUnitPrice,
                     });
                 }
@@ -85,10 +86,11 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// A customer's ledger, oldest first: the seeded invoices (one entry each, the sum of their
-        /// lines), the store's direct invoices, and the customer's own entries (receipts, credit notes).
+        /// A customer's ledger, oldest first: the seeded invoices, the store's direct invoices (not
+        /// deleted; except leaves out the old version of one being saved), and the customer's own
+        /// entries (receipts, credit notes, debit notes). Cash sales are paid at once and are not in it.
         /// </summary>
-        public List<LedgerEntry> CustomerLedger(CustomerRecord cust)
+        public List<LedgerEntry> CustomerLedger(CustomerRecord cust, IDocumentRecord except = null)
         {
             var entries = cust.Ledger.Select(e => new LedgerEntry
             {
@@ -98,46 +100,36 @@ namespace ApiServer
             {
                 entries.Add(new LedgerEntry
                 {
-                    dtTrxDate = inv.dtTrxDate, charType = "IV", varTypeDesc = "Invoice", varTrxNo = inv.varTrxNo,
-                    decAmt = Math.Round(inv.Lines.Sum(l => l.decQty * l.decUnitPrice) * (1 + inv.decTaxRate / 100m), 2),
+                    dtTrxDate = inv.dtTrxDate, charType = "IV", varTypeDesc = "Invoice", varTrxNo = inv.varTrxNo, decAmt = inv.decNetAmt,
                 });
             }
-            foreach (DirectInvoiceOutputModel i in DirectInvoices)
+            foreach (var d in DirectInvoices.Cast<IDocumentRecord>().Where(d => d.CustID == cust.intCustID && !d.IsDeleted))
             {
-                if (i.General == null || i.General.intCustID != cust.intCustID || IsDeletedDoc(i.General.blnIsDelete)) continue;
-                decimal amount = i.General.decNetAmt != 0 ? i.General.decNetAmt : (i.Items?.Sum(l => l.decSubTotal) ?? 0);
+                if (except != null && except.Module == "DI" && except.DocNo == d.DocNo) continue;
                 entries.Add(new LedgerEntry
                 {
-                    dtTrxDate = i.General.dtCustDODate, charType = "IV", varTypeDesc = "Invoice",
-                    varTrxNo = DocTrxNo(i, "IV", i.General.intDONo), decAmt = amount,
+                    dtTrxDate = d.DocDate, charType = "IV", varTypeDesc = "Invoice", varTrxNo = d.State.varTrxNo, decAmt = d.NetAmt,
                 });
             }
             return entries.OrderBy(e => e.dtTrxDate).ThenByDescending(e => e.decAmt).ToList();
         }
 
+        /// <summary>The customer's cheques whose date is still to come (today's included).</summary>
+        public List<PostDatedChequeRecord> OpenCheques(CustomerRecord cust)
+        {
+            return cust.PostDatedCheques.Where(q => q.dtChqDate >= Today).OrderBy(q => q.dtChqDate).ToList();
+        }
+
         private SalesLine NewSalesLine(string charType, long intTrxNo, string varTrxNo, DateTime date, long intCustID, long intWarehouseID, decimal qty, decimal price)
         {
-            var cust = CustomerOf(intCustID);
+            var cust = FindCustomer(intCustID);
             return new SalesLine
             {
                 charType = charType, intTrxNo = intTrxNo, varTrxNo = varTrxNo, dtTrxDate = date,
-                intCustID = intCustID, charRef = cust?.Info.charRef ?? "", varCustNm = cust?.Info.varCustNm ?? "CASH SALES",
-                varCustShortNm = cust?.Info.varCustShortNm ?? "CASH SALES", charCurrCode = cust?.Info.charCurrCode ?? "MYR",
+                intCustID = intCustID, charRef = cust?.Info.charRef ?? "CASH", varCustNm = cust?.Info.varCustNm ?? "CASH SALES",
+                varCustShortNm = cust?.Info.varCustShortNm ?? "CASH SALES", charCurrCode = cust?.Info.charCurrCode ?? BaseCurrCode,
                 intSalManID = cust?.intSalManID ?? 0, intWarehouseID = intWarehouseID, decQty = qty, decUnitPrice = price,
             };
-        }
-
-        private static bool IsDeletedDoc(string blnIsDelete) => string.Equals(blnIsDelete, "true", StringComparison.OrdinalIgnoreCase);
-
-        /// <summary>
-        /// A document's number as the documents area keeps it (a State object with varTrxNo), or the
-        /// module prefix with the document number where it keeps none.
-        /// </summary>
-        private static string DocTrxNo(object doc, string prefix, long no)
-        {
-            object state = doc.GetType().GetProperty("State")?.GetValue(doc);
-            string text = state?.GetType().GetProperty("varTrxNo")?.GetValue(state) as string;
-            return string.IsNullOrEmpty(text) ? prefix + "-" + no.ToString("000000") : text;
         }
     }
 
@@ -159,9 +151,21 @@ namespace ApiServer
         public List<LedgerEntryRecord> Ledger { get; set; } = new List<LedgerEntryRecord>();
 
         public List<PostDatedChequeRecord> PostDatedCheques { get; set; } = new List<PostDatedChequeRecord>();
+
+        /// <summary>
+        /// Why the account is on hold, when it is suspended (Info.charStatus S): every sales order,
+        /// delivery order and invoice for it then needs network approval.
+        /// </summary>
+        public string varHoldReason { get; set; }
+
+        /// <summary>Seed: the additional credit limit and payment term expire this many days after the load day (0: as in Info).</summary>
+        public int intAdtnDaysAhead { get; set; }
+
+        [JsonIgnore]
+        public bool IsOnHold => string.Equals(Info?.charStatus, "S", StringComparison.OrdinalIgnoreCase);
     }
 
-    /// <summary>A ledger entry of a customer or supplier, dated intDaysAgo days before today.</summary>
+    /// <summary>A ledger entry of a customer or supplier, dated intDaysAgo days before the load day.</summary>
     public class LedgerEntryRecord
     {
         public int intDaysAgo { get; set; }
@@ -185,7 +189,7 @@ namespace ApiServer
         public decimal decAmt { get; set; }
     }
 
-    /// <summary>A cheque received and dated intDaysAhead days after today.</summary>
+    /// <summary>A cheque received and dated intDaysAhead days after the load day.</summary>
     public class PostDatedChequeRecord
     {
         public string varBank { get; set; }
@@ -197,7 +201,7 @@ namespace ApiServer
         public DateTime dtChqDate => SeedDate.DaysAgo(-intDaysAhead);
     }
 
-    /// <summary>A sales invoice of the past, dated intDaysAgo days before today.</summary>
+    /// <summary>A sales invoice of the past, dated intDaysAgo days before the load day (numbered at load).</summary>
     public class SalesInvoiceRecord
     {
         public long intTrxNo { get; set; }
@@ -211,6 +215,10 @@ namespace ApiServer
 
         [JsonIgnore]
         public DateTime dtTrxDate => SeedDate.DaysAgo(intDaysAgo);
+
+        /// <summary>What the customer is billed: the lines with the tax, rounded to the sen.</summary>
+        [JsonIgnore]
+        public decimal decNetAmt => Math.Round(Lines.Sum(l => l.decQty * l.decUnitPrice) * (1 + decTaxRate / 100m), 2);
     }
 
     public class SalesInvoiceLine

@@ -1,8 +1,9 @@
 // The company-server stand-in of this project: the store's documents (sales orders, delivery orders,
 // cash sales, direct invoices). Each document is the app's own model (General + Items) with the
 // server's own state beside it (number, printed/invoiced/deleted, who and when). Also here: the
-// rounding tables, the customers' credit rules, and the document rules (totals, numbering, the
-// credit and price check that sends a save to network approval, delete validation).
+// rounding tables and the document rules (totals, numbering, the credit and price check that sends a
+// save to network approval, delete validation). Customers and items are those of the customers and
+// items areas (Store.Customers.cs, Store.Items.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -21,9 +22,6 @@ namespace ApiServer
 
         /// <summary>Rounding tables, one row per last cent digit 0-9; varShortNm is SO, DO, CS or IV.</summary>
         public List<RoundSettingModel> RoundSettings { get; set; } = new List<RoundSettingModel>();
-
-        /// <summary>Credit rules of customers, by intCustID (see CustomerCreditRule).</summary>
-        public List<CustomerCreditRule> CustomerCreditRules { get; set; } = new List<CustomerCreditRule>();
 
         public IEnumerable<IDocumentRecord> DocumentsOf(string module)
         {
@@ -47,23 +45,12 @@ namespace ApiServer
             return DocumentsOf(module).FirstOrDefault(d => d.DocNo == docNo);
         }
 
-        /// <summary>The customer's record in the customers area, or null (the cash-sales customer is 0).</summary>
-        public CustomerDetailsInfoOutputModel DocCustomerInfo(long intCustID)
-        {
-            return Customers.FirstOrDefault(c => c.intCustID == intCustID)?.Info;
-        }
-
-        public CustomerCreditRule DocCreditRule(long intCustID)
-        {
-            return CustomerCreditRules.FirstOrDefault(r => r.intCustID == intCustID);
-        }
-
         /// <summary>The customer code of a document: the customer record's, else the document's own.</summary>
         public string DocCustRef(IDocumentRecord doc)
         {
             if (doc.CustID <= 0 && doc.Module == "CS") return "CASH";
             string own = !string.IsNullOrEmpty(doc.State.charRef) ? doc.State.charRef : (doc as SalesOrderRecord)?.General.charRef;
-            return DocCustomerInfo(doc.CustID)?.charRef ?? own ?? "";
+            return FindCustomer(doc.CustID)?.Info.charRef ?? own ?? "";
         }
 
         /// <summary>The customer type of a document: the customer record's, else the document's own.</summary>
@@ -72,19 +59,13 @@ namespace ApiServer
             if (doc.CustID <= 0 && doc.Module == "CS") return "CS";
             string own = !string.IsNullOrEmpty(doc.State.charCustType) ? doc.State.charCustType
                        : (doc as SalesOrderRecord)?.General.charCustType ?? (doc as DirectInvoiceRecord)?.General.charCustType;
-            return DocCustomerInfo(doc.CustID)?.charCustType ?? own ?? "";
-        }
-
-        /// <summary>The stock item's record in the items area, or null.</summary>
-        public ItemInfoOutputModel DocItemInfo(long intInvID)
-        {
-            return Items.FirstOrDefault(i => i.intInvID == intInvID)?.Info;
+            return FindCustomer(doc.CustID)?.Info.charCustType ?? own ?? "";
         }
 
         /// <summary>A line's item code, description, model and brand from the items area where it has the item.</summary>
         public void DocFillLine(DocumentLine line)
         {
-            var info = DocItemInfo(line.intInvID);
+            var info = FindItem(line.intInvID)?.Info;
             if (info == null) return;
             line.charItemCode = info.charItemCode ?? line.charItemCode;
             line.varDesc = info.varDesc ?? line.varDesc;
@@ -100,7 +81,7 @@ namespace ApiServer
         /// </summary>
         public void RefreshDocument(IDocumentRecord doc)
         {
-            var cust = DocCustomerInfo(doc.CustID);
+            var cust = FindCustomer(doc.CustID)?.Info;
             if (cust != null)
             {
                 doc.State.charRef = cust.charRef ?? doc.State.charRef;
@@ -115,7 +96,7 @@ namespace ApiServer
                 if (string.IsNullOrEmpty(doc.CustShortNm)) doc.SetCustomer("CASH SALES", doc.CurrCode);
             }
 
-            doc.RenameItems(DocItemInfo);
+            doc.RenameItems(id => FindItem(id)?.Info);
 
             if (doc is SalesOrderRecord so)
             {
@@ -128,6 +109,59 @@ namespace ApiServer
             }
             doc.IsReadOnly = ReadOnlyReason(doc, false) != null;
         }
+
+        /// <summary>
+        /// Brings the seeded documents in line with the rest of the store: their dates from
+        /// State.intDaysAgo (created at 9:00 that day, deleted at 17:00), numbers in date order (the
+        /// seeded sales invoices share the IV series with the direct invoices), the reference no. of
+        /// the documents made from another (and the delivery orders so invoiced), totals worked out
+        /// from the lines, and the customer and item texts of the customers and items areas.
+        /// </summary>
+        public void PrepareDocuments()
+        {
+            foreach (var d in AllDocuments())
+            {
+                DateTime date = SeedDate.DaysAgo(d.State.intDaysAgo);
+                d.DocDate = date;
+                d.State.varTrxNo = "";
+                d.State.dtCreatedDate = date.AddHours(9);
+                d.State.dtDeletedDate = d.IsDeleted ? date.AddHours(17) : (DateTime?)null;
+                if (d is DirectInvoiceRecord di)
+                {
+                    di.General.dtCreatedDate = d.State.dtCreatedDate;
+                    di.General.varCreatedBy = d.State.varCreatedBy;
+                }
+            }
+            SalesInvoices.ForEach(i => i.varTrxNo = "");
+
+            var toNumber = AllDocuments().Select(d => new { d.Module, Date = d.DocDate, Doc = d, Invoice = (SalesInvoiceRecord)null })
+                .Concat(SalesInvoices.Select(i => new { Module = "DI", Date = i.dtTrxDate, Doc = (IDocumentRecord)null, Invoice = i }))
+                .OrderBy(n => n.Date)
+                .ToList();
+            foreach (var n in toNumber)
+            {
+                string no = NewTrxNo(n.Module, n.Date);
+                if (n.Doc != null) n.Doc.State.varTrxNo = no;
+                else n.Invoice.varTrxNo = no;
+            }
+
+            foreach (var d in AllDocuments().Where(d => d.State.intFromDocNo > 0))
+            {
+                var from = FindDocument(d.Module == "DO" ? "SO" : "DO", d.State.intFromDocNo);
+                if (from == null) continue;
+                d.RefNo = from.State.varTrxNo;
+                if (d.Module == "DI") from.State.bitIsInvoiced = true;
+            }
+
+            foreach (var d in AllDocuments())
+            {
+                ComputeTotals(d);
+                RefreshDocument(d);
+            }
+        }
+
+        /// <summary>An invoice made from a delivery order: the delivery order already took the goods out.</summary>
+        public static bool IsInvoiceOfDelivery(IDocumentRecord d) => d.Module == "DI" && d.State.intFromDocNo > 0;
 
         /// <summary>Quantity delivered against a sales order line by delivery orders, cash sales and invoices.</summary>
         public decimal DeliveredQty(long intSODetailsNo)
@@ -208,11 +242,16 @@ namespace ApiServer
             return (Convert.ToDecimal(Convert.ToInt32(amount / 0.01M) + row.intRoundAmt) * 0.01M) - Math.Round(amount, 2);
         }
 
-        /// <summary>Next number of the month, e.g. SO2412/0007 (IV for direct invoices).</summary>
+        /// <summary>
+        /// Next number of the month, e.g. SO2412/0007. Direct invoices share the IV series with the
+        /// seeded sales invoices.
+        /// </summary>
         public string NewTrxNo(string module, DateTime date)
         {
             string prefix = (module == "DI" ? "IV" : module) + date.ToString("yyMM") + "/";
-            int last = DocumentsOf(module).Select(d => d.State.varTrxNo ?? "")
+            var used = DocumentsOf(module).Select(d => d.State.varTrxNo ?? "");
+            if (module == "DI") used = used.Concat(SalesInvoices.Select(i => i.varTrxNo ?? ""));
+            int last = used
                 .Where(n => n.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                 .Select(n => int.TryParse(n.Substring(prefix.Length), out int x) ? x : 0)
                 .DefaultIfEmpty(0).Max();
@@ -262,7 +301,7 @@ namespace ApiServer
                 stored = doc;
                 stored.State = new DocumentState
                 {
-                    varTrxNo = NewTrxNo(doc.Module, doc.DocDate.Year < 2000 ? DateTime.Today : doc.DocDate),
+                    varTrxNo = NewTrxNo(doc.Module, doc.DocDate.Year < 2000 ? Today : doc.DocDate),
                     varCreatedBy = user?.charUserID,
                     dtCreatedDate = DateTime.Now,
                 };
@@ -351,16 +390,16 @@ namespace ApiServer
                 check.Permissions.Add(Auth("PERMISSION", "Selling Price Below Minimum",
                     pricedLow + " item(s) are priced below the minimum selling price."));
 
-            var cust = DocCustomerInfo(doc.CustID);
-            var rule = DocCreditRule(doc.CustID);
+            var customer = FindCustomer(doc.CustID);
+            var cust = customer?.Info;
             decimal amount = doc.NetAmt;
             decimal limit = CreditLimit(doc.CustID);
             decimal outstanding = doc.CustID > 0 ? CustomerOutstanding(doc.CustID, doc) : 0;
-            if (doc.Module != "CS" && doc.CustID > 0)
+            if (doc.Module != "CS" && customer != null)
             {
-                if (rule != null && rule.bitIsOnHold)
+                if (customer.IsOnHold)
                     check.Permissions.Add(Auth("PERMISSION", "Customer On Hold",
-                        string.IsNullOrWhiteSpace(rule.varHoldReason) ? "The customer's account is on hold." : rule.varHoldReason));
+                        string.IsNullOrWhiteSpace(customer.varHoldReason) ? "The customer's account is on hold." : customer.varHoldReason));
                 if (limit > 0 && outstanding + amount > limit)
                     check.Permissions.Add(Auth("PERMISSION", "Credit Limit Exceeded",
                         "Credit limit " + limit.ToString("N2") + ", outstanding " + outstanding.ToString("N2") + ", this document "
@@ -385,29 +424,29 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The customer record's credit limit (plus the additional limit until it expires); when the
-        /// customer record has none, the credit rule's. 0 means no limit.
+        /// The customer's credit limit (plus the additional limit until it expires). 0 means no limit.
         /// </summary>
         public decimal CreditLimit(long intCustID)
         {
-            var cust = DocCustomerInfo(intCustID);
-            if (cust != null && cust.decCreditLimit > 0)
-                return cust.decCreditLimit + (cust.dtAdtnCreditLimitExpDate.Date >= DateTime.Today ? cust.decAdtnCreditLimit : 0);
-            return DocCreditRule(intCustID)?.decCreditLimit ?? 0;
+            var cust = FindCustomer(intCustID)?.Info;
+            if (cust == null || cust.decCreditLimit <= 0) return 0;
+            return cust.decCreditLimit + (cust.dtAdtnCreditLimitExpDate.Date >= Today ? cust.decAdtnCreditLimit : 0);
         }
 
         /// <summary>
-        /// What the customer owes or has ordered: the rule's opening balance, the invoices, the
-        /// delivery orders not yet invoiced and the undelivered part of the sales orders, leaving
-        /// out the document being saved (its old version) and deleted ones.
+        /// What the customer owes or has ordered: the balance of its ledger (invoices less receipts
+        /// and credit notes, as the ledger card and aging show it), the delivery orders not yet
+        /// invoiced and the undelivered part of the sales orders, leaving out the document being
+        /// saved (its old version) and deleted ones.
         /// </summary>
         public decimal CustomerOutstanding(long intCustID, IDocumentRecord except)
         {
-            decimal sum = DocCreditRule(intCustID)?.decOpeningBalance ?? 0;
+            var customer = FindCustomer(intCustID);
+            decimal sum = customer == null ? 0 : CustomerLedger(customer, except).Sum(e => e.decAmt);
             foreach (var d in AllDocuments().Where(d => d.CustID == intCustID && !d.IsDeleted))
             {
                 if (except != null && d.Module == except.Module && d.DocNo == except.DocNo) continue;
-                if (d.Module == "DI" || (d.Module == "DO" && !d.State.bitIsInvoiced)) sum += d.NetAmt;
+                if (d.Module == "DO" && !d.State.bitIsInvoiced) sum += d.NetAmt;
                 if (d.Module == "SO")
                 {
                     foreach (var l in d.Lines().Where(l => l.decOrderQty > 0))
@@ -439,24 +478,18 @@ namespace ApiServer
         public List<NetworkApprovalAuthorizationInfoModel> Authorization => Permissions.Concat(CustomerInfo).ToList();
     }
 
-    /// <summary>
-    /// A customer's credit rule, keyed by intCustID (the customer itself lives in the customers area).
-    /// decCreditLimit is used only when the customer record has no credit limit of its own;
-    /// decOpeningBalance is what the customer owed before the documents in this store; a customer on
-    /// hold needs approval for every sales order, delivery order and invoice.
-    /// </summary>
-    public class CustomerCreditRule
-    {
-        public long intCustID { get; set; }
-        public decimal decCreditLimit { get; set; }
-        public decimal decOpeningBalance { get; set; }
-        public bool bitIsOnHold { get; set; }
-        public string varHoldReason { get; set; }
-    }
-
     /// <summary>The server's own state of a document, beside the app's General and Items.</summary>
     public class DocumentState
     {
+        /// <summary>Seed: the document's date as days before the load day (Store.PrepareDocuments sets the dates from it).</summary>
+        public int intDaysAgo { get; set; }
+
+        /// <summary>
+        /// The document this one was made from: a delivery order's sales order, an invoice's
+        /// delivery order (which is then invoiced). Its number is the reference no. (varRefNo).
+        /// </summary>
+        public long intFromDocNo { get; set; }
+
         public string varTrxNo { get; set; } = "";
         public string charRef { get; set; } = "";
         public string charCustType { get; set; } = "";
@@ -509,7 +542,9 @@ namespace ApiServer
         bool IsEmpty { get; }
         DocumentState State { get; set; }
         long DocNo { get; set; }
-        DateTime DocDate { get; }
+        DateTime DocDate { get; set; }
+        /// <summary>The reference no. (varRefNo).</summary>
+        string RefNo { get; set; }
         long CustID { get; }
         string CustShortNm { get; }
         string CurrCode { get; }
@@ -537,7 +572,8 @@ namespace ApiServer
         bool IDocumentRecord.IsEmpty => General == null;
         string IDocumentRecord.Module => "SO";
         long IDocumentRecord.DocNo { get => General.intSONo; set => General.intSONo = value; }
-        DateTime IDocumentRecord.DocDate => General.dtSODate;
+        DateTime IDocumentRecord.DocDate { get => General.dtSODate; set => General.dtSODate = value; }
+        string IDocumentRecord.RefNo { get => General.varRefNo; set => General.varRefNo = value; }
         long IDocumentRecord.CustID => General.intCustID;
         string IDocumentRecord.CustShortNm => General.varCustShortNm;
         string IDocumentRecord.CurrCode => General.charCurrCode;
@@ -609,7 +645,8 @@ namespace ApiServer
         bool IDocumentRecord.IsEmpty => General == null;
         string IDocumentRecord.Module => "DO";
         long IDocumentRecord.DocNo { get => General.intDONo; set => General.intDONo = value; }
-        DateTime IDocumentRecord.DocDate => General.dtCustDODate;
+        DateTime IDocumentRecord.DocDate { get => General.dtCustDODate; set => General.dtCustDODate = value; }
+        string IDocumentRecord.RefNo { get => General.varRefNo; set => General.varRefNo = value; }
         long IDocumentRecord.CustID => General.intCustID;
         string IDocumentRecord.CustShortNm => General.varCustShortNm;
         string IDocumentRecord.CurrCode => General.charCurrCode;
@@ -679,7 +716,8 @@ namespace ApiServer
         bool IDocumentRecord.IsEmpty => General == null;
         string IDocumentRecord.Module => "CS";
         long IDocumentRecord.DocNo { get => General.intCSNo; set => General.intCSNo = value; }
-        DateTime IDocumentRecord.DocDate => General.dtTransactionDate;
+        DateTime IDocumentRecord.DocDate { get => General.dtTransactionDate; set => General.dtTransactionDate = value; }
+        string IDocumentRecord.RefNo { get => General.varRefNo; set => General.varRefNo = value; }
         long IDocumentRecord.CustID => General.intCustID;
         string IDocumentRecord.CustShortNm => General.varCustShortNm;
         string IDocumentRecord.CurrCode => General.charCurrCode;
@@ -749,7 +787,8 @@ namespace ApiServer
         bool IDocumentRecord.IsEmpty => General == null;
         string IDocumentRecord.Module => "DI";
         long IDocumentRecord.DocNo { get => General.intDONo; set => General.intDONo = value; }
-        DateTime IDocumentRecord.DocDate => General.dtCustDODate;
+        DateTime IDocumentRecord.DocDate { get => General.dtCustDODate; set => General.dtCustDODate = value; }
+        string IDocumentRecord.RefNo { get => General.varRefNo; set => General.varRefNo = value; }
         long IDocumentRecord.CustID => General.intCustID;
         string IDocumentRecord.CustShortNm => General.varCustShortNm;
         string IDocumentRecord.CurrCode => General.charCurrCode;

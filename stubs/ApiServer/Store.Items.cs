@@ -77,8 +77,8 @@ namespace ApiServer
 
         /// <summary>
         /// Every stock movement of an item, oldest first: its own (adjustments, transfers), goods
-        /// received on purchase orders, the seeded sales invoices, and the store's delivery orders,
-        /// cash sales and direct invoices (stock out of the main warehouse).
+        /// received on purchase orders, and the sales (SalesLines: the seeded sales invoices, the
+        /// store's delivery orders, cash sales and direct invoices not made from a delivery order).
         /// </summary>
         public List<StockMove> StockMoves(ItemRecord item)
         {
@@ -245,13 +245,6 @@ namespace ApiServer
         public string varRemarks { get; set; }
         public string charUserID { get; set; }
         public DateTime dtAdded { get; set; }
-    }
-
-    /// <summary>Dates of the seed, kept as days before today so the data stays recent.</summary>
-    public static class SeedDate
-    {
-        /// <summary>The day n days before today, without a time zone so it reaches the app as the same calendar day.</summary>
-        public static DateTime DaysAgo(int n) => DateTime.SpecifyKind(DateTime.Today.AddDays(-n), DateTimeKind.Unspecified);
     }
 
     /// <summary>Tiny PNG pictures: the item images of the seed and the watermark.</summary>

@@ -16,6 +16,25 @@ namespace ApiServer
     {
         public List<NetworkApprovalRecord> NetworkApprovals { get; set; } = new List<NetworkApprovalRecord>();
 
+        /// <summary>
+        /// Dates of the seeded requests from intDaysAgo: asked at 10:00 that day (the document as
+        /// sent carries that date), decided at 11:00.
+        /// </summary>
+        public void PrepareApprovals()
+        {
+            foreach (var r in NetworkApprovals)
+            {
+                DateTime day = SeedDate.DaysAgo(r.intDaysAgo);
+                r.dtCreatedDate = day.AddHours(10);
+                r.dtDecidedDate = r.IsPending ? (DateTime?)null : day.AddHours(11);
+                var q = r.Request;
+                if (q?.SOData?.General != null) q.SOData.General.dtSODate = day;
+                if (q?.DOData?.General != null) q.DOData.General.dtCustDODate = day;
+                if (q?.CSData?.General != null) q.CSData.General.dtTransactionDate = day;
+                if (q?.DIData?.General != null) q.DIData.General.dtCustDODate = day;
+            }
+        }
+
         /// <summary>The pending request for a saved document, or null (new documents have number 0).</summary>
         public NetworkApprovalRecord PendingApprovalOf(string module, long docNo)
         {
@@ -47,7 +66,7 @@ namespace ApiServer
         {
             var doc = DocumentOfRequest(r.Request);
             long custID = doc?.CustID ?? 0;
-            var cust = DocCustomerInfo(custID);
+            var cust = FindCustomer(custID)?.Info;
             string custName = cust?.varCustNm ?? cust?.varCustShortNm ?? doc?.CustShortNm ?? "";
             if (custID <= 0 && r.varModuleShortNm == "CS") custName = "CASH SALES";
 
@@ -99,6 +118,10 @@ namespace ApiServer
         /// <summary>PENDING, APPROVED or REJECTED.</summary>
         public string varStatus { get; set; } = Pending;
         public string varCreatedBy { get; set; }
+
+        /// <summary>Seed: the day of the request as days before the load day (PrepareApprovals sets the dates).</summary>
+        public int intDaysAgo { get; set; }
+
         public DateTime dtCreatedDate { get; set; }
         /// <summary>The approver's reason, for approving or for rejecting.</summary>
         public string varApproveReason { get; set; }

@@ -18,6 +18,9 @@ namespace ApiServer
 
         public List<UserRecord> Users { get; set; } = new List<UserRecord>();
 
+        /// <summary>Today's date without a time zone, so it reaches the app as the same calendar day.</summary>
+        public static DateTime Today => DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Unspecified);
+
         /// <summary>Drop-down options by key (SALESMAN_ALL, WAREHOUSE_ALL ...).</summary>
         public Dictionary<string, List<ComboBoxOutputModel>> ComboBoxOptions { get; set; } =
             new Dictionary<string, List<ComboBoxOutputModel>>(StringComparer.OrdinalIgnoreCase);
@@ -30,8 +33,13 @@ namespace ApiServer
         {
             var store = new Store();
             var settings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+            SeedDate.LoadDay = Today;
             JsonConvert.PopulateObject(File.ReadAllText(file), store, settings);
             store.ComboBoxOptions = new Dictionary<string, List<ComboBoxOutputModel>>(store.ComboBoxOptions, StringComparer.OrdinalIgnoreCase);
+            store.PrepareItems();
+            store.PrepareCustomers();
+            store.PrepareDocuments();
+            store.PrepareApprovals();
             return store;
         }
 
@@ -65,6 +73,19 @@ namespace ApiServer
                 return Tokens.TryGetValue(token, out long id) ? Users.FirstOrDefault(u => u.intUserID == id) : null;
             }
         }
+    }
+
+    /// <summary>
+    /// Dates of the seed, kept as days before (or after) the day the store loads, so the data stays in
+    /// the app's date ranges (today, this month, last month ...) whatever day it runs.
+    /// </summary>
+    public static class SeedDate
+    {
+        /// <summary>The day the store was loaded (set by Store.Load).</summary>
+        public static DateTime LoadDay { get; set; } = Store.Today;
+
+        /// <summary>The day n days before the load day (negative n: after it).</summary>
+        public static DateTime DaysAgo(int n) => LoadDay.AddDays(-n);
     }
 
     /// <summary>A user of the company server.</summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Daltelor.Core.APIModels.OutputModels;
 using Microsoft.AspNetCore.Builder;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -23,16 +24,11 @@ namespace ApiServer.Routes
 
                     if (!string.IsNullOrWhiteSpace(Filter))
                     {
-                        options = options.Where(o => Contains(o.varDisplayField, Filter) || Contains(Convert.ToString(o.varValueField), Filter)).ToList();
+                        options = options.Where(o => Has(o.varDisplayField, Filter) || Has(Convert.ToString(o.varValueField), Filter)).ToList();
                     }
                     return Json.Reply(options);
                 }
             });
-        }
-
-        private static bool Contains(string text, string part)
-        {
-            return text != null && text.IndexOf(part.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
         }
     }
 }

@@ -8,7 +8,7 @@ using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
-using static ApiServer.Routes.InventoryRoutes;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -88,7 +88,7 @@ namespace ApiServer.Routes
             {
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(intCustID);
+                    var c = store.FindCustomer(intCustID);
                     if (c == null) return NoCustomer(intCustID);
                     c.Info.varSalManNm = store.OptionText("SALESMAN_ALL", c.intSalManID) ?? c.Info.varSalManNm;
                     c.Info.varAreaNm = store.OptionText("AREA_ALL", c.intAreaCodeID) ?? c.Info.varAreaNm;
@@ -102,7 +102,7 @@ namespace ApiServer.Routes
             {
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(intCustID);
+                    var c = store.FindCustomer(intCustID);
                     return c == null ? NoCustomer(intCustID) : Json.Reply(c.Addresses);
                 }
             });
@@ -112,7 +112,7 @@ namespace ApiServer.Routes
             {
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(intCustID);
+                    var c = store.FindCustomer(intCustID);
                     return c == null ? NoCustomer(intCustID) : Json.Reply(c.Branches);
                 }
             });
@@ -122,7 +122,7 @@ namespace ApiServer.Routes
             {
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(intCustID);
+                    var c = store.FindCustomer(intCustID);
                     return c == null ? NoCustomer(intCustID) : Json.Reply(c.Extra);
                 }
             });
@@ -133,11 +133,11 @@ namespace ApiServer.Routes
             app.MapGet("api/v1.0/Customer/GetCustomerLedgerCard", (HttpRequest request) =>
             {
                 long id = QueryLong(request, "intCustID");
-                DateTime from = QueryDate(request, "dtTrxDateFrom", DateTime.Today.AddYears(-1));
-                DateTime to = QueryDate(request, "dtTrxDateTo", DateTime.Today);
+                DateTime from = QueryDate(request, "dtTrxDateFrom", Store.Today.AddYears(-1));
+                DateTime to = QueryDate(request, "dtTrxDateTo", Store.Today);
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(id);
+                    var c = store.FindCustomer(id);
                     if (c == null) return NoCustomer(id);
                     var entries = store.CustomerLedger(c);
                     decimal balance = entries.Where(e => e.dtTrxDate.Date < from.Date).Sum(e => e.decAmt);
@@ -159,21 +159,20 @@ namespace ApiServer.Routes
             });
 
             // GET api/v1.0/Customer/GetCustomerAging?intCustID=&dtTrxDateFrom=&dtTrxDateTo=: what the
-            // customer owes from the entries of the period, the open invoices (payments and credits
-            // taken against the oldest first) by the month they were issued in (this month, last
-            // month ... five months ago and before), overdue by the payment term, and the cheques
-            // not yet due.
+            // customer owes as at the end of the period (today at the latest; the start is not
+            // needed: older entries count too, so the total is the ledger card's balance), the open
+            // invoices (payments and credits taken against the oldest first) by the month they were
+            // issued in (this month, last month ... five months ago and before), overdue by the
+            // payment term, and the cheques not yet due. The aging report works it out the same way.
             app.MapGet("api/v1.0/Customer/GetCustomerAging", (HttpRequest request) =>
             {
                 long id = QueryLong(request, "intCustID");
-                DateTime from = QueryDate(request, "dtTrxDateFrom", DateTime.MinValue);
-                DateTime to = QueryDate(request, "dtTrxDateTo", DateTime.Today);
+                DateTime to = QueryDate(request, "dtTrxDateTo", Store.Today);
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(id);
+                    var c = store.FindCustomer(id);
                     if (c == null) return NoCustomer(id);
-                    var entries = store.CustomerLedger(c).Where(e => e.dtTrxDate.Date >= from.Date && e.dtTrxDate.Date <= to.Date).ToList();
-                    var aging = Aging.Of(entries, Aging.TermDays(c.Info.charPayTerm));
+                    var aging = store.CustomerAging(c, to);
                     return IsoJson.Reply(new CustomerAgingOutputModel
                     {
                         charRef = c.Info.charRef,
@@ -185,7 +184,7 @@ namespace ApiServer.Routes
                         decMthlyLimit = c.Info.decMthlyLimit,
                         dtAdtnPayTermExpDate = c.Info.dtAdtnPayTermExpDate,
                         dtAdtnCreditLimitExpDate = c.Info.dtAdtnCreditLimitExpDate,
-                        decTotalPDChqAmt = c.PostDatedCheques.Where(q => q.dtChqDate >= DateTime.Today).Sum(q => q.decAmt),
+                        decTotalPDChqAmt = store.OpenCheques(c).Sum(q => q.decAmt),
                         decTotalAmt = aging.Total,
                         decTotalOverdueAmt = aging.Overdue,
                         dec0 = aging.Buckets[0],
@@ -206,13 +205,11 @@ namespace ApiServer.Routes
             {
                 lock (store.Lock)
                 {
-                    var c = store.CustomerOf(intCustID);
+                    var c = store.FindCustomer(intCustID);
                     if (c == null) return NoCustomer(intCustID);
-                    string text = string.Join("|", c.PostDatedCheques
-                        .Where(q => q.dtChqDate >= DateTime.Today)
-                        .OrderBy(q => q.dtChqDate)
-                        .Select(q => q.varBank + " " + q.varChqNo + " due " + q.dtChqDate.ToString("dd MMM yyyy", CultureInfo.InvariantCulture)
-                                     + " " + c.Info.charCurrCode + " " + N(q.decAmt)));
+                    string text = string.Join("|", store.OpenCheques(c).Select(q =>
+                        q.varBank + " " + q.varChqNo + " due " + q.dtChqDate.ToString("dd MMM yyyy", CultureInfo.InvariantCulture)
+                        + " " + c.Info.charCurrCode + " " + N(q.decAmt)));
                     return Results.Text(text, "text/plain", System.Text.Encoding.UTF8);
                 }
             });
@@ -233,55 +230,5 @@ namespace ApiServer.Routes
         private static string GroupName(Store store, CustomerRecord c) => store.OptionText("CUSTOMERGROUP_ALL", c.intCustGrpID) ?? c.Info.varCustGrpNm;
 
         private static IResult NoCustomer(long intCustID) => Json.Error(404, "Customer " + intCustID + " is not found.");
-
-        public static long QueryLong(HttpRequest request, string name)
-        {
-            return long.TryParse(request.Query[name].ToString(), out long n) ? n : 0;
-        }
-
-        public static DateTime QueryDate(HttpRequest request, string name, DateTime fallback)
-        {
-            return DateTime.TryParse(request.Query[name].ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d) ? d : fallback;
-        }
-    }
-
-    /// <summary>
-    /// Aging of a customer's or supplier's ledger: payments and credits are set against the oldest
-    /// invoices; what stays open is put by the month it was issued in, counted back from this month.
-    /// </summary>
-    public class Aging
-    {
-        public decimal Total { get; set; }
-        public decimal Overdue { get; set; }
-
-        /// <summary>[0] dated after this month, [1] this month, [2] last month ... [5] four months ago, [6] older.</summary>
-        public decimal[] Buckets { get; } = new decimal[7];
-
-        public static Aging Of(List<LedgerEntry> entries, int termDays)
-        {
-            var result = new Aging { Total = entries.Sum(e => e.decAmt) };
-            decimal credit = -entries.Where(e => e.decAmt < 0).Sum(e => e.decAmt);
-            int thisMonth = DateTime.Today.Year * 12 + DateTime.Today.Month;
-            foreach (var inv in entries.Where(e => e.decAmt > 0).OrderBy(e => e.dtTrxDate))
-            {
-                decimal taken = Math.Min(credit, inv.decAmt);
-                credit -= taken;
-                decimal open = inv.decAmt - taken;
-                if (open == 0) continue;
-                int ago = thisMonth - (inv.dtTrxDate.Year * 12 + inv.dtTrxDate.Month);
-                result.Buckets[ago < 0 ? 0 : Math.Min(ago + 1, 6)] += open;
-                if (inv.dtTrxDate.Date.AddDays(termDays) < DateTime.Today) result.Overdue += open;
-            }
-            // Payments beyond every invoice stay as a credit in this month.
-            if (credit > 0) result.Buckets[1] -= credit;
-            return result;
-        }
-
-        /// <summary>The days of a payment term such as "30 DAYS" or "C.O.D." (0).</summary>
-        public static int TermDays(string term)
-        {
-            string digits = new string((term ?? "").Where(char.IsDigit).ToArray());
-            return int.TryParse(digits, out int days) ? days : 0;
-        }
     }
 }

@@ -1,5 +1,6 @@
 // The company-server stand-in of this project: the dashboard's groups and components, whose values are
-// worked out from the store's documents and payments on each request.
+// worked out on each request from the store's sales (invoices and cash sales) and the customers'
+// ledgers (the same ones the ledger card, the customer aging and the aging report show).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -68,7 +69,7 @@ namespace ApiServer.Routes
                 case "SALES_LAST_MONTH":
                     return InfoValue(rec, store.SalesBetween(lastMonthStart, monthStart), lastMonth);
                 case "AR_OUTSTANDING":
-                    decimal outstanding = CustomerIDs(store).Sum(id => store.CustomerInvoices(id, today).Sum(i => i.decBalance));
+                    decimal outstanding = store.Customers.Sum(c => store.CustomerAging(c, today).Total);
                     return InfoValue(rec, outstanding, "as at " + today.ToString("dd MMM yyyy", CultureInfo.InvariantCulture));
 
                 case "SALES_MONTH_VS_LAST_MONTH":
@@ -77,15 +78,15 @@ namespace ApiServer.Routes
                     return Versus(rec, thisMonth, now, lastMonth, before, Percent(now, before));
                 case "CS_VS_DI_THIS_MONTH":
                     decimal cs = store.SalesBetween(monthStart, today.AddDays(1), "CS");
-                    decimal di = store.SalesBetween(monthStart, today.AddDays(1), "DI");
+                    decimal di = store.SalesBetween(monthStart, today.AddDays(1), "IV");
                     return Versus(rec, "Cash Sales", cs, "Invoices", di, Percent(cs, cs + di));
 
                 case "SALES_MONTH_TARGET":
                     decimal sales = store.SalesBetween(monthStart, today.AddDays(1));
                     return Gauge(rec, sales, Money(sales), 2, thisMonth);
                 case "AR_COLLECTED_PERCENT":
-                    decimal invoiced = store.SalesEntries().Where(s => s.charType == "DI" && s.dtDate <= today).Sum(s => s.decAmt);
-                    decimal outstandingNow = CustomerIDs(store).Sum(id => store.CustomerInvoices(id, today).Sum(i => i.decBalance));
+                    decimal invoiced = store.SalesEntries().Where(s => s.charType == "IV" && s.dtDate <= today).Sum(s => s.decAmt);
+                    decimal outstandingNow = store.Customers.Sum(c => store.CustomerAging(c, today).Total);
                     decimal collected = Math.Round(Percent(invoiced - outstandingNow, invoiced), 1);
                     return Gauge(rec, collected, collected.ToString("0.0", CultureInfo.InvariantCulture) + "%", 1, "as at " + today.ToString("dd MMM yyyy", CultureInfo.InvariantCulture));
 
@@ -160,12 +161,6 @@ namespace ApiServer.Routes
                     decDisplayValDecimalPlaces = places,
                 }
             };
-        }
-
-        /// <summary>Every customer with a direct invoice.</summary>
-        private static IEnumerable<long> CustomerIDs(Store store)
-        {
-            return store.SalesEntries().Where(s => s.charType == "DI").Select(s => s.intCustID).Distinct();
         }
 
         /// <summary>part as a percentage of whole; 0 when whole is 0.</summary>

@@ -9,6 +9,7 @@ using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -119,9 +120,7 @@ namespace ApiServer.Routes
         {
             string key = module == "SO" ? "charSOAllowAccess" : module == "DO" ? "charDOAllowAccess"
                        : module == "CS" ? "charCSAllowAccess" : "charDIAllowAccess";
-            var user = ApiServerApp.CurrentUser(ctx);
-            if (user != null && user.AccessRights.TryGetValue(key, out bool allowed) && allowed) return null;
-            return Json.Error(403, "You have no access to " + Store.DocumentName(module).ToLowerInvariant() + "s.");
+            return RouteHelpers.Refused(ctx, key, "You have no access to " + Store.DocumentName(module).ToLowerInvariant() + "s.");
         }
 
         /// <summary>
@@ -132,8 +131,6 @@ namespace ApiServer.Routes
             string keywords, Func<IDocumentRecord, bool> filter)
         {
             if (Refused(ctx, module) is IResult refused) return refused;
-            if (perPage <= 0) perPage = 20;
-            if (pageNo <= 0) pageNo = 1;
             string key = (keywords ?? "").Trim();
             lock (store.Lock)
             {
@@ -145,15 +142,9 @@ namespace ApiServer.Routes
                     .Where(filter)
                     .OrderByDescending(d => d.DocDate.Date).ThenByDescending(d => d.DocNo)
                     .ToList();
-                var rows = matching.Skip((int)((pageNo - 1) * perPage)).Take((int)perPage)
-                    .Select(d => Row(d, matching.Count)).ToList();
+                var rows = Page(matching, pageNo, perPage).Select(d => Row(d, matching.Count)).ToList();
                 return Json.Reply(rows);
             }
-        }
-
-        private static bool Has(string text, string part)
-        {
-            return text != null && text.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         /// <summary>The document as a row of its listing (also the Output of a save reply).</summary>

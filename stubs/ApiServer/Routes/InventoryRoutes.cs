@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -18,11 +19,6 @@ namespace ApiServer.Routes
     {
         public static void Map(WebApplication app, Store store)
         {
-            lock (store.Lock)
-            {
-                store.PrepareItems();
-            }
-
             // POST api/v1.0/Inventory/GetInventoryListing: one page of the items that match the
             // keywords (any of the words, in code, descriptions, model, brand, OE number, group ...)
             // and every filter (contains), by item code; the first row carries the total.
@@ -519,7 +515,7 @@ namespace ApiServer.Routes
 
             // Quantities sold per month: [0] this month, [1] last month ... [12], [13] next month.
             var sold = new decimal[14];
-            int thisMonth = DateTime.Today.Year * 12 + DateTime.Today.Month;
+            int thisMonth = Store.Today.Year * 12 + Store.Today.Month;
             foreach (var s in store.SalesLines(item.intInvID))
             {
                 int ago = thisMonth - (s.dtTrxDate.Year * 12 + s.dtTrxDate.Month);
@@ -660,27 +656,6 @@ namespace ApiServer.Routes
 
         private static IResult NoItem(long intInvID) => Json.Error(404, "Item " + intInvID + " is not found.");
 
-        public static bool Right(UserRecord user, string key) => user != null && user.AccessRights.TryGetValue(key, out bool has) && has;
-
-        public static string N(decimal value, string format = "N2") => value.ToString(format, CultureInfo.InvariantCulture);
-
-        /// <summary>True when part is empty or text contains it (any case).</summary>
-        public static bool Has(string text, string part)
-        {
-            if (string.IsNullOrWhiteSpace(part)) return true;
-            return text != null && text.IndexOf(part.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
-        }
-
-        /// <summary>Page n (from 1) of size rows (20 when not given).</summary>
-        public static IEnumerable<T> Page<T>(IEnumerable<T> rows, long pageNo, long size)
-        {
-            if (size <= 0) size = 20;
-            if (pageNo < 1) pageNo = 1;
-            return rows.Skip((int)((pageNo - 1) * size)).Take((int)size);
-        }
-
-        /// <summary>The address the app reached the stand-in at (the demo server's host through the proxy).</summary>
-        public static string BaseUrl(HttpRequest request) => request.Scheme + "://" + request.Host.Value;
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -61,8 +62,6 @@ namespace ApiServer.Routes
             {
                 if (Refused(ctx) is IResult refused) return refused;
                 var input = await Json.ReadAsync<NetworkApprovalListingInputModel>(ctx.Request) ?? new NetworkApprovalListingInputModel();
-                long perPage = input.intCountPerPage > 0 ? input.intCountPerPage : 20;
-                long pageNo = input.intCurrentPageNo > 0 ? input.intCurrentPageNo : 1;
                 string key = (input.varSearchKey ?? "").Trim();
                 lock (store.Lock)
                 {
@@ -73,7 +72,7 @@ namespace ApiServer.Routes
                         .Where(row => key == "" || Has(row.varTrxNo, key) || Has(row.varCustNm, key) || Has(row.charRef, key)
                                    || Has(row.varCreatedBy, key) || Has(row.varShortNm, key) || Has(row.varRequestReason, key))
                         .ToList();
-                    var page = rows.Skip((int)((pageNo - 1) * perPage)).Take((int)perPage).ToList();
+                    var page = Page(rows, input.intCurrentPageNo, input.intCountPerPage).ToList();
                     page.ForEach(row => row.intRecordCount = rows.Count);
                     return Json.Reply(page);
                 }
@@ -184,14 +183,7 @@ namespace ApiServer.Routes
         /// <summary>403 without the network-approval access right.</summary>
         private static IResult Refused(HttpContext ctx)
         {
-            var user = ApiServerApp.CurrentUser(ctx);
-            if (user != null && user.AccessRights.TryGetValue("charTrxNetApprovalAllowAccess", out bool allowed) && allowed) return null;
-            return Json.Error(403, "You have no access to network approval.");
-        }
-
-        private static bool Has(string text, string part)
-        {
-            return text != null && text.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
+            return RouteHelpers.Refused(ctx, "charTrxNetApprovalAllowAccess", "You have no access to network approval.");
         }
     }
 }

@@ -1,5 +1,5 @@
 // The company-server stand-in of this project: the sales charts (per day, month and year) and the
-// customer aging report, worked out from the store's documents and payments.
+// customer aging report, worked out from the store's sales and the customers' ledgers.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,6 +12,7 @@ using Daltelor.JALDARA.APIModels.OutputModels.Report.MonthlySales;
 using Daltelor.JALDARA.APIModels.OutputModels.Report.YearlySales;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -114,83 +115,49 @@ namespace ApiServer.Routes
             // POST api/v1.0/Customer/GetCustomerAgingReport (CustomerAgingReportInputModel): one row per
             // customer owing money or holding post-dated cheques, by name; varKeywords matches the
             // name or code; paged by intCurrentPageNo and intCountPerPage; every row carries the
-            // count of all matching rows. decSubTotal is what is left to pay on the direct invoices,
-            // decTotalDueAmt the part past the customer's payment term, varDueMth how many months
-            // (of 30 days, begun) the oldest of those is overdue, decTTLChqAmt the post-dated cheques.
+            // count of all matching rows. Worked out from the customer's ledger as the customer
+            // aging is, as at today: decSubTotal the balance, decTotalDueAmt the part past the
+            // payment term, varDueMth how many months (of 30 days, begun) the oldest of those is
+            // overdue, decTTLChqAmt the cheques not yet due.
             app.MapPost("api/v1.0/Customer/GetCustomerAgingReport", async (HttpContext ctx) =>
             {
-                var user = ApiServerApp.CurrentUser(ctx);
-                if (!(user.AccessRights.TryGetValue("charCustAging", out bool allowed) && allowed))
-                    return Json.Error(403, "You are not allowed to view customer aging.");
-
+                if (Refused(ctx, "charCustAging", "You are not allowed to view customer aging.") is IResult refused) return refused;
                 var input = await Json.ReadAsync<CustomerAgingReportInputModel>(ctx.Request) ?? new CustomerAgingReportInputModel();
                 string keywords = (input.varKeywords ?? "").Trim();
-                long pageSize = input.intCountPerPage > 0 ? input.intCountPerPage : 20;
-                long pageNo = input.intCurrentPageNo > 0 ? input.intCurrentPageNo : 1;
                 var today = Store.Today;
 
                 lock (store.Lock)
                 {
-                    var ids = store.SalesEntries().Where(s => s.charType == "DI").Select(s => s.intCustID)
-                        .Concat(store.CustomerPayments.Select(p => p.intCustID)).Distinct();
-
-                    var rows = new List<CustomerAgingReportOutputModel>();
-                    foreach (long id in ids)
-                    {
-                        var row = AgingRow(store, id, today);
-                        if (row.decSubTotal == 0 && row.decTTLChqAmt == 0)
-                            continue;
-                        if (keywords.Length > 0 && !Contains(row.varCustShortNm, keywords) && !Contains(row.charRef, keywords))
-                            continue;
-                        rows.Add(row);
-                    }
-
+                    var rows = store.Customers
+                        .Select(c => AgingRow(store, c, today))
+                        .Where(r => r.decSubTotal != 0 || r.decTTLChqAmt != 0)
+                        .Where(r => Has(r.varCustShortNm, keywords) || Has(r.charRef, keywords))
+                        .OrderBy(r => r.varCustShortNm, StringComparer.OrdinalIgnoreCase).ThenBy(r => r.intCustID)
+                        .ToList();
                     foreach (var row in rows)
                         row.intRecordCount = rows.Count;
-
-                    var page = rows.OrderBy(r => r.varCustShortNm, StringComparer.OrdinalIgnoreCase).ThenBy(r => r.intCustID)
-                        .Skip((int)((pageNo - 1) * pageSize)).Take((int)pageSize).ToList();
-                    return Json.Reply(page);
+                    return Json.Reply(Page(rows, input.intCurrentPageNo, input.intCountPerPage).ToList());
                 }
             });
         }
 
-        private static CustomerAgingReportOutputModel AgingRow(Store store, long intCustID, DateTime today)
+        private static CustomerAgingReportOutputModel AgingRow(Store store, CustomerRecord customer, DateTime today)
         {
-            var customer = store.FindCustomer(intCustID);
-            var info = customer?.Info;
-            int termDays = Store.PayTermDays(info?.charPayTerm);
-            var invoices = store.CustomerInvoices(intCustID, today);
-            var overdue = invoices.Where(i => i.decBalance > 0 && i.dtDate.AddDays(termDays) < today).ToList();
-
-            int dueMonths = 0;
-            if (overdue.Count > 0)
-            {
-                int days = (today - overdue.Min(i => i.dtDate).AddDays(termDays)).Days;
-                dueMonths = (days + 29) / 30;
-            }
-
-            string name = info?.varCustShortNm;
-            if (string.IsNullOrEmpty(name))
-                name = store.SalesEntries().Where(s => s.intCustID == intCustID).Select(s => s.varCustShortNm).FirstOrDefault(n => !string.IsNullOrEmpty(n)) ?? "";
-
+            var info = customer.Info;
+            var aging = store.CustomerAging(customer, today);
+            int dueMonths = aging.OldestDue == null ? 0 : ((today - aging.OldestDue.Value).Days + 29) / 30;
             return new CustomerAgingReportOutputModel
             {
-                intCustID = intCustID,
-                varCustShortNm = name,
-                charRef = info?.charRef ?? "",
-                varSalMan = info?.varSalManNm ?? "",
-                varOfficePhone = customer?.Addresses?.varOfficePhone ?? "",
-                decSubTotal = invoices.Sum(i => i.decBalance),
-                decTotalDueAmt = overdue.Sum(i => i.decBalance),
-                decTTLChqAmt = store.PostDatedCheques(intCustID, today),
+                intCustID = customer.intCustID,
+                varCustShortNm = info.varCustShortNm ?? "",
+                charRef = info.charRef ?? "",
+                varSalMan = store.OptionText("SALESMAN_ALL", customer.intSalManID) ?? info.varSalManNm ?? "",
+                varOfficePhone = customer.Addresses?.varOfficePhone ?? "",
+                decSubTotal = aging.Total,
+                decTotalDueAmt = aging.Overdue,
+                decTTLChqAmt = store.OpenCheques(customer).Sum(q => q.decAmt),
                 varDueMth = dueMonths.ToString(CultureInfo.InvariantCulture),
             };
-        }
-
-        private static bool Contains(string text, string part)
-        {
-            return text != null && text.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         }
     }
 }

@@ -7,8 +7,7 @@ using Daltelor.JALDARA.APIModels.InputModels;
 using Daltelor.JALDARA.APIModels.OutputModels;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
-using static ApiServer.Routes.CustomerRoutes;
-using static ApiServer.Routes.InventoryRoutes;
+using static ApiServer.Routes.RouteHelpers;
 
 namespace ApiServer.Routes
 {
@@ -117,8 +116,8 @@ namespace ApiServer.Routes
             app.MapGet("api/v1.0/Supplier/GetSupplierLedgerCard", (HttpRequest request) =>
             {
                 long id = QueryLong(request, "intSuppID");
-                DateTime from = QueryDate(request, "dtTrxDateFrom", DateTime.Today.AddYears(-1));
-                DateTime to = QueryDate(request, "dtTrxDateTo", DateTime.Today);
+                DateTime from = QueryDate(request, "dtTrxDateFrom", Store.Today.AddYears(-1));
+                DateTime to = QueryDate(request, "dtTrxDateTo", Store.Today);
                 lock (store.Lock)
                 {
                     var s = store.FindSupplier(id);
@@ -143,19 +142,20 @@ namespace ApiServer.Routes
             });
 
             // GET api/v1.0/Supplier/GetSupplierAging?intSuppID=&dtTrxDateFrom=&dtTrxDateTo=: what is
-            // owed to the supplier from the entries of the period, by the month of the open
-            // invoices; the model takes the amounts as text.
+            // owed to the supplier as at the end of the period (today at the latest; older entries
+            // count too, as for customers), by the month of the open invoices; the model takes the
+            // amounts as text.
             app.MapGet("api/v1.0/Supplier/GetSupplierAging", (HttpRequest request) =>
             {
                 long id = QueryLong(request, "intSuppID");
-                DateTime from = QueryDate(request, "dtTrxDateFrom", DateTime.MinValue);
-                DateTime to = QueryDate(request, "dtTrxDateTo", DateTime.Today);
+                DateTime to = QueryDate(request, "dtTrxDateTo", Store.Today);
+                if (to > Store.Today) to = Store.Today;
                 lock (store.Lock)
                 {
                     var s = store.FindSupplier(id);
                     if (s == null) return NoSupplier(id);
-                    var entries = store.SupplierLedger(s).Where(e => e.dtTrxDate.Date >= from.Date && e.dtTrxDate.Date <= to.Date).ToList();
-                    var aging = Aging.Of(entries, Aging.TermDays(s.Info.charPayTerm));
+                    var entries = store.SupplierLedger(s).Where(e => e.dtTrxDate.Date <= to.Date).ToList();
+                    var aging = Aging.Of(entries, Aging.TermDays(s.Info.charPayTerm), to);
                     return Json.Reply(new SupplierAgingOutputModel
                     {
                         charRef = s.Info.charRef,
