@@ -179,6 +179,14 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         #endregion
 
         #region Event Command
+        protected override void InitCommands()
+        {
+            EditDeliveryOrderCommand = new Command<DeliveryOrderListingOutputModel>(OnEditDeliveryOrderCommand, CanExecute);
+            DeleteDeliveryOrderCommand = new Command<DeliveryOrderListingOutputModel>(OnDeleteDeliveryOrderCommand, CanExecute);
+            PrintDeliveryOrderCommand = new Command<DeliveryOrderListingOutputModel>(OnPrintDeliveryOrderCommand, CanExecute);
+            UploadCommand = new Command(OnUploadCommand, CanExecute);
+        }
+
         /// <summary>
         /// Event to be fired when user tap on the Search button.
         /// </summary>
