@@ -21,6 +21,13 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         {
             InitCommands();
         }
+
+        protected override void InitCommands()
+        {
+            EditItemCommand = new Command<DeliveryOrderItemOutputModel>(OnEditItemCommand, CanExecute);
+            DeleteItemCommand = new Command<DeliveryOrderItemOutputModel>(OnDeleteItemCommand, CanExecute);
+            DuplicateItemCommand = new Command<DeliveryOrderItemOutputModel>(OnDuplicateItemCommand, CanExecute);
+        }
         #endregion
 
         #region Private Variables

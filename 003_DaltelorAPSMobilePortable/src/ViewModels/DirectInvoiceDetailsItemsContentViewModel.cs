@@ -64,6 +64,13 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             InitCommands();
         }
 
+        protected override void InitCommands()
+        {
+            EditItemCommand = new Command<DirectInvoiceItemOutputModel>(OnEditItemCommand, CanExecute);
+            DeleteItemCommand = new Command<DirectInvoiceItemOutputModel>(OnDeleteItemCommand, CanExecute);
+            DuplicateItemCommand = new Command<DirectInvoiceItemOutputModel>(OnDuplicateItemCommand, CanExecute);
+        }
+
         #region -- Private Helpers --
         /// <summary>
         /// Editing opens only while the parent page is in Add or Edit status. In any other status

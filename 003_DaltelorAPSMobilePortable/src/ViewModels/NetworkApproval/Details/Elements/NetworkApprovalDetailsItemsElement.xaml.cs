@@ -52,6 +52,11 @@ namespace Daltelor.APSMobile.Portable.ViewModels.NetworkApproval.Details.Element
             InitCommands();
         }
 
+        protected override void InitCommands()
+        {
+            ViewItemIssueCommand = new Command<NetworkApprovalDetailsItemsOutputModel>(OnViewItemIssueCommand, CanExecute);
+        }
+
         /// <summary>
         /// Shows the item's validation message in a dialog. The command is kept disabled while the
         /// dialog is open so repeated taps cannot stack alerts.
