@@ -365,6 +365,10 @@ namespace PhoneHost
                 case CheckBox check:
                     check.IsChecked = !check.IsChecked;
                     break;
+                case RefreshView refresh:
+                    // The pull gesture: a refresh view starts refreshing, which runs its command.
+                    refresh.IsRefreshing = true;
+                    break;
                 case Button button:
                     button.SendClicked();
                     break;
@@ -382,7 +386,7 @@ namespace PhoneHost
         // The element itself or the nearest parent that reacts to a tap; null if none does.
         static Element TapTarget(Element element)
         {
-            if (element is ToolbarItem || element is Switch || element is CheckBox)
+            if (element is ToolbarItem || element is Switch || element is CheckBox || element is RefreshView)
                 return element;
             for (Element e = element; e != null && !(e is Page); e = e.Parent)
                 if (e is Button || e is ImageButton || (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()))

@@ -199,6 +199,8 @@ namespace PhoneHost
                 case Switch toggle:
                     string switchName = NameOf(toggle, null, "switch");
                     return new Item { Text = switchName, Line = "<" + switchName + ": " + (toggle.IsToggled ? "on" : "off") + ">" };
+                case RefreshView refresh when refresh.IsEnabled:
+                    return new Item { Text = "Pull to refresh", Line = "[ Pull to refresh ]" };
                 case CheckBox check:
                     string checkName = NameOf(check, null, "check box");
                     return new Item { Text = checkName, Line = "<" + checkName + ": " + (check.IsChecked ? "on" : "off") + ">" };
