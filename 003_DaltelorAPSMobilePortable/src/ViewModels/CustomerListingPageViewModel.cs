@@ -164,6 +164,12 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             IsCartVisible = IsProMode;
         }
 
+        protected override void InitCommands()
+        {
+            ViewCustomerAgingCommand = new Command<CustomerListingOutputModel>(OnViewCustomerAgingCommand, CanExecute);
+            ViewCustomerLedgerCardCommand = new Command<CustomerListingOutputModel>(OnViewCustomerLedgerCardCommand, CanExecute);
+        }
+
         #endregion
 
         #region Command

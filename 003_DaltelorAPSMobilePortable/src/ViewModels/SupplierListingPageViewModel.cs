@@ -155,6 +155,12 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             IsCartVisible = IsProMode;
         }
 
+        protected override void InitCommands()
+        {
+            ViewSupplierAgingCommand = new Command<SupplierListingOutputModel>(OnViewSupplierAgingCommand, CanExecute);
+            ViewSupplierLedgerCardCommand = new Command<SupplierListingOutputModel>(OnViewSupplierLedgerCardCommand, CanExecute);
+        }
+
         /// <summary>
         /// Occurs when Search button is pressed
         /// </summary>

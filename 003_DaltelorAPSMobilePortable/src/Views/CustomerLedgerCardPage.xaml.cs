@@ -16,7 +16,7 @@ namespace Daltelor.APSMobile.Portable.Views
         /// Setting the ID reloads the data right away. Reading it gives 0 when the content view's
         /// binding context is not that view model.
         /// </summary>
-        public Int64 CustID { set { if (cvLedger.BindingContext is CustomerAgingContentViewModel cc) { cc.CustID = value; cc.LoadData(); } } get { return (cvLedger.BindingContext as CustomerAgingContentViewModel)?.CustID ?? 0; } }
+        public Int64 CustID { set { if (cvLedger.BindingContext is CustomerLedgerCardContentViewModel cc) { cc.CustID = value; cc.LoadData(); } } get { return (cvLedger.BindingContext as CustomerLedgerCardContentViewModel)?.CustID ?? 0; } }
 
         protected override void OnAppearing()
         {
