@@ -65,6 +65,13 @@ namespace ApiServer
 
             LoginRoutes.Map(app, store);
             ComboBoxRoutes.Map(app, store);
+            InventoryRoutes.Map(app, store);
+            CustomerRoutes.Map(app, store);
+            SupplierRoutes.Map(app, store);
+            DocumentRoutes.Map(app, store);
+            NetworkApprovalRoutes.Map(app, store);
+            DashboardRoutes.Map(app, store);
+            ReportRoutes.Map(app, store);
 
             return app;
         }
