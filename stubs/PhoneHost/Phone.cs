@@ -21,6 +21,7 @@ namespace PhoneHost
         static MainThread s_main;
 
         List<Page> _shown = new List<Page>();
+        readonly HashSet<NavigationPage> _watched = new HashSet<NavigationPage>();
         readonly List<(Page Page, object Args)> _dialogs = new List<(Page, object)>(); // AlertArguments, ActionSheetArguments or PromptArguments and the page that opened them; newest last
         string _promptText;
         readonly List<string> _notes = new List<string>(); // toasts, opened links, errors: shown once
@@ -243,8 +244,18 @@ namespace PhoneHost
                     {
                         page.IsPlatformEnabled = true;
                         if (page is NavigationPage navigation)
+                        {
                             foreach (var below in navigation.Navigation.NavigationStack)
                                 below.IsPlatformEnabled = true;
+                            // As on a phone, a pushed page appears while the push is under way, before the pusher's
+                            // await of it returns.
+                            if (_watched.Add(navigation))
+                                navigation.PropertyChanged += (sender, e) =>
+                                {
+                                    if (e.PropertyName == NavigationPage.CurrentPageProperty.PropertyName)
+                                        UpdatePages();
+                                };
+                        }
                         if (!old.Contains(page))
                             Send(page.SendAppearing);
                     }
