@@ -105,6 +105,11 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         {
             InitCommands();
         }
+
+        protected override void InitCommands()
+        {
+            AddToOrderCommand = new Command(OnAddToOrderCommand, CanExecute);
+        }
         #endregion
 
         #region Methods

@@ -108,6 +108,13 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             InitCommands();
         }
 
+        protected override void InitCommands()
+        {
+            DeleteCashSalesCommand = new Command<CashSalesListingOutputModel>(OnDeleteCashSalesCommand, CanExecute);
+            EditCashSalesCommand = new Command<CashSalesListingOutputModel>(OnEditCashSalesCommand, CanExecute);
+            UploadCommand = new Command(OnUploadCommand, CanExecute);
+        }
+
         #endregion
 
         #region Methods

@@ -114,6 +114,14 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         {
             InitCommands();
         }
+
+        protected override void InitCommands()
+        {
+            DuplicateItemCommand = new Command(OnDuplicateItemCommand, CanExecute);
+            AddQtyCommand = new Command(OnAddQtyCommand, CanExecute);
+            DeductQtyCommand = new Command(OnDeductQtyCommand, CanExecute);
+            SelectSuggestedPriceCommand = new Command<ItemPriceToolTipOutputModel>(OnSelectSuggestedPriceCommand, CanExecute);
+        }
         #endregion
 
         #region METHODS

@@ -61,6 +61,14 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             InitCommands();
         }
 
+        protected override void InitCommands()
+        {
+            UpdateItemQtyCommand = new Command<CartItemModel>(OnUpdateItemQtyCommand, CanExecute);
+            CheckoutCommand = new Command(OnCheckoutCommand, CanExecute);
+            ClearCartCommand = new Command(OnClearCartCommand, CanExecute);
+            DeleteItemCommand = new Command<CartItemModel>(OnDeleteItemCommand, CanExecute);
+        }
+
         /// <summary>
         /// Rebuilds SearchResult from the shared cart. An empty or blank search shows every cart
         /// item. The total is recalculated after every rebuild.

@@ -53,6 +53,13 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         {
             InitCommands();
         }
+
+        protected override void InitCommands()
+        {
+            EditItemCommand = new Command<SalesOrderItemOutputModel>(OnEditItemCommand, CanExecute);
+            DeleteItemCommand = new Command<SalesOrderItemOutputModel>(OnDeleteItemCommand, CanExecute);
+            DuplicateItemCommand = new Command<SalesOrderItemOutputModel>(OnDuplicateItemCommand, CanExecute);
+        }
         #endregion
         #region Methods
         /// <summary>

@@ -34,7 +34,7 @@ namespace Daltelor.APSMobile.Portable.Views
 
         protected virtual async void RefreshInventoryList(object sender, PullToRefreshRequestedEventArgs e)
         {
-            if (BindingContext is InventoryListingPageViewModel m)
+            if (BindingContext is AddItemPageViewModel m)
             {
                 await m.Search();
             }
