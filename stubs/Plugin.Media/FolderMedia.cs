@@ -23,7 +23,8 @@ namespace Plugin.Media
 
         public bool IsPickPhotoSupported => true;
 
-        public bool IsPickVideoSupported => false;
+        // Picking from the folder works for any media file, as a phone's gallery does.
+        public bool IsPickVideoSupported => true;
 
         public Task<bool> Initialize()
         {
