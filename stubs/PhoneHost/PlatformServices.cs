@@ -77,8 +77,9 @@ namespace PhoneHost
             return await response.Content.ReadAsStreamAsync();
         }
 
+        // The app's own storage (Xamarin.Forms caches downloaded images there): a folder in the app data folder.
         public IIsolatedStorageFile GetUserStoreForApplication() =>
-            throw new NotSupportedException("The phone stand-in has no isolated storage.");
+            new FolderStorage(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "isolated-storage"));
 
         public void OpenUriAction(Uri uri) => Phone.Current?.Note("(open " + uri + ")");
 
@@ -147,5 +148,37 @@ namespace PhoneHost
         public void OnCompleted() { }
 
         public void OnError(Exception error) { }
+    }
+
+    // Isolated storage as a plain folder: paths are relative to its root.
+    sealed class FolderStorage : IIsolatedStorageFile
+    {
+        readonly string _root;
+
+        public FolderStorage(string root)
+        {
+            _root = root;
+            Directory.CreateDirectory(root);
+        }
+
+        string Full(string path) => Path.Combine(_root, path);
+
+        public Task CreateDirectoryAsync(string path)
+        {
+            Directory.CreateDirectory(Full(path));
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+            Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 }
