@@ -170,6 +170,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels.CustomerAgingReport
 
                 IsReportsEmpty = false;
                 Reports.Clear();
+                ReportsCount = 0;
                 SearchFilters.intCurrentPageNo = 1;
                 // SearchText is trimmed, so it must not be null here.
                 SearchFilters.varKeywords = this.SearchText.Trim();
@@ -287,8 +288,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels.CustomerAgingReport
                 finally
                 {
                     // More pages remain while the server total exceeds the rows loaded. Example:
-                    // total 45 with 20 loaded enables it. An empty or failed search keeps the
-                    // earlier ReportsCount.
+                    // total 45 with 20 loaded enables it.
                     this.IsLoadOnDemandEnabled = ReportsCount > Reports.Count;
                     IsReportsEmpty = ReportsCount <= 0;
                     this.IsPageSearching = false;

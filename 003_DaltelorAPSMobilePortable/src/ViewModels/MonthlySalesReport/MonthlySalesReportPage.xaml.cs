@@ -48,12 +48,9 @@ namespace Daltelor.APSMobile.Portable.ViewModels.MonthlySalesReport
             set { SetProperty(ref _paletteMode1, value); }
         } 
 
-        /// <summary>
-        /// This getter returns _paletteMode1, so reading PaletteMode2 gives PaletteMode1's value.
-        /// </summary>
         public SeriesPaletteMode PaletteMode2
         {
-            get { return _paletteMode1; }
+            get { return _paletteMode2; }
             set { SetProperty(ref _paletteMode2, value); }
         } 
 
@@ -331,9 +328,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels.MonthlySalesReport
         {
             // With Year1 as 2020 and Year2 as 2019, the subtitle reads "2019 vs 2020".
             SubTitle = Year2ChartModel.varYear + " vs " + Year1ChartModel.varYear;
-            // Both operands of this check test Year1, so Year2's IsUseDetailsColor is never read
-            // here.
-            if (Year1ChartModel.IsUseDetailsColor || Year1ChartModel.IsUseDetailsColor)
+            if (Year1ChartModel.IsUseDetailsColor || Year2ChartModel.IsUseDetailsColor)
             {
                 // In per-point mode, each bar takes its own color. The palette is built only from
                 // Year1's rows, so Year2's points reuse Year1's colors by index.

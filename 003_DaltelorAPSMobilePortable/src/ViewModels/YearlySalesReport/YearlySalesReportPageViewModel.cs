@@ -153,6 +153,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels.YearlySalesReport
 
         public void ApplyData()
         {
+            if (ChartModel == null)
+                return;
             if(ChartModel.IsUseDetailsColor)
             {
                 PaletteMode = SeriesPaletteMode.DataPoint;
