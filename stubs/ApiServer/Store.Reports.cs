@@ -64,8 +64,8 @@ namespace ApiServer
 
     /// <summary>
     /// Aging of a customer's or supplier's ledger: payments and credits are set against the oldest
-    /// invoices; what stays open is put by the month it was issued in, counted back from the month
-    /// of the day it is worked out for.
+    /// invoices; what stays open is put by the month it was issued in, counted back from this month
+    /// (the app labels the buckets with the months back from today, whatever day the aging is for).
     /// </summary>
     public class Aging
     {
@@ -82,7 +82,7 @@ namespace ApiServer
         {
             var result = new Aging { Total = entries.Sum(e => e.decAmt) };
             decimal credit = -entries.Where(e => e.decAmt < 0).Sum(e => e.decAmt);
-            int thisMonth = asAt.Year * 12 + asAt.Month;
+            int thisMonth = Store.Today.Year * 12 + Store.Today.Month;
             foreach (var inv in entries.Where(e => e.decAmt > 0).OrderBy(e => e.dtTrxDate))
             {
                 decimal taken = Math.Min(credit, inv.decAmt);
