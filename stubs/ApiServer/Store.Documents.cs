@@ -93,7 +93,7 @@ namespace ApiServer
             {
                 doc.State.charRef = "CASH";
                 doc.State.charCustType = "CS";
-                if (string.IsNullOrEmpty(doc.CustShortNm)) doc.SetCustomer("CASH SALES", doc.CurrCode);
+                doc.SetCustomer("CASH SALES", string.IsNullOrEmpty(doc.CurrCode) ? BaseCurrCode : doc.CurrCode);
             }
 
             doc.RenameItems(id => FindItem(id)?.Info);
