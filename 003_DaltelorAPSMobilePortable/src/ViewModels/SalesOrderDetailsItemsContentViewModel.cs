@@ -154,6 +154,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                     decUnitPrice = selectedMdl.decUnitPrice,
                     decDiscPercent1 = selectedMdl.decDiscPercent1,
                     decDiscPercent2 = selectedMdl.decDiscPercent2,
+                    decGSTRate = selectedMdl.decGSTRate,
+                    intGSTGrpID = selectedMdl.intGSTGrpID,
                     intGrpID = selectedMdl.intGrpID,
                     intBrandID = selectedMdl.intBrandID,
                     intItemTypeID = selectedMdl.intItemTypeID,
@@ -213,8 +215,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                     newItem.decOrderQty = updateItemVM.Item.decOrderQty;
                     newItem.decDiscPercent1 = updateItemVM.Item.decDiscPercent1;
                     newItem.decDiscPercent2 = updateItemVM.Item.decDiscPercent2;
-                    // GST rate and group come from the popup, though the cart copy sent to it did
-                    // not set them; they keep whatever value the popup view model gives.
+                    // GST rate and group come from the popup, which got them in the cart copy.
                     newItem.decGSTRate = updateItemVM.Item.decGSTRate;
                     newItem.intGSTGrpID = updateItemVM.Item.intGSTGrpID;
                     newItem.intGrpID = updateItemVM.Item.intGrpID;
