@@ -329,14 +329,16 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// <summary>
         /// This copies the applied filters back into the editor when the popup reopens, so edits
         /// that were never applied are dropped. If no list item matches, the selection becomes null
-        /// and the matching id is cleared to 0.
+        /// and the matching id is cleared to 0. The customer, picked from the search popup rather
+        /// than a list, is copied with its name.
         /// </summary>
         public virtual void LoadFilters()
         {
             if (SearchFilters != null && AppliedSearchFilters != null)
             {
                 SearchFilters.intInvID = AppliedSearchFilters.intInvID;
-                SelectedCustomer = Customers?.Where(x => Convert.ToInt64(x.varValueField) == AppliedSearchFilters.intCustID)?.FirstOrDefault();
+                SearchFilters.intCustID = AppliedSearchFilters.intCustID;
+                SearchFilters.varCustShortNm = AppliedSearchFilters.varCustShortNm;
                 SelectedStatus = Statuses?.Where(x => x.varValueField.ToString() == AppliedSearchFilters.charStatus)?.FirstOrDefault();
                 SelectedWarehouse = Warehouses?.Where(x => Convert.ToInt64(x.varValueField) == AppliedSearchFilters.intWarehouseID)?.FirstOrDefault();
                 SelectedSalesman = Salesmen?.Where(x => Convert.ToInt64(x.varValueField) == AppliedSearchFilters.intSalManID)?.FirstOrDefault();
@@ -354,6 +356,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             {
                 AppliedSearchFilters.intInvID = SearchFilters.intInvID;
                 AppliedSearchFilters.intCustID = SearchFilters.intCustID;
+                AppliedSearchFilters.varCustShortNm = SearchFilters.varCustShortNm;
                 AppliedSearchFilters.intSalManID = SearchFilters.intSalManID;
                 AppliedSearchFilters.charStatus = SearchFilters.charStatus;
                 AppliedSearchFilters.intWarehouseID = SearchFilters.intWarehouseID;
