@@ -19,7 +19,6 @@ namespace PhoneHost
 {
     sealed class PlatformServices : IPlatformServices
     {
-        static readonly HttpClient s_http = new HttpClient();
         readonly MainThread _main;
 
         public PlatformServices(MainThread main) => _main = main;
@@ -70,11 +69,15 @@ namespace PhoneHost
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
             new SizeRequest(new Size(0, 0));
 
+        // A client per download, so it goes through HttpClient.DefaultProxy as it is now (each test sets its own).
         public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
         {
-            var response = await s_http.GetAsync(uri, cancellationToken);
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadAsStreamAsync();
+            using (var http = new HttpClient())
+            {
+                var response = await http.GetAsync(uri, cancellationToken);
+                response.EnsureSuccessStatusCode();
+                return new MemoryStream(await response.Content.ReadAsByteArrayAsync());
+            }
         }
 
         // The app's own storage (Xamarin.Forms caches downloaded images there): a folder in the app data folder.

@@ -179,7 +179,9 @@ namespace PhoneHost
                 case ImageButton imageButton:
                     string picture = FileName(imageButton.Source) ?? "image button";
                     return new Item { Text = picture, Line = "[ " + picture + " ]" };
-                case Image image when image.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
+                // An image that reacts to a tap, itself or as the whole content of a tappable frame (a photo tile).
+                case Image image when image.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                    || (image.Parent is ContentView frame && frame.Content == image && frame.GestureRecognizers.OfType<TapGestureRecognizer>().Any()):
                     string file = FileName(image.Source) ?? "image";
                     return new Item { Text = file, Line = "[ " + file + " ]" };
                 case InputView input:
