@@ -17,8 +17,6 @@ namespace Start
     {
         const int ThumbnailSize = 200;
 
-        static readonly HttpClient s_http = new HttpClient();
-
         public async Task<MemoryStream> AddWatermarkAsync(MemoryStream image, ImageSource watermark)
         {
             using (var watermarkStream = await GetMemoryStreamAsync(watermark))
@@ -61,7 +59,9 @@ namespace Start
             switch (image)
             {
                 case UriImageSource uri:
-                    using (var stream = await s_http.GetStreamAsync(uri.Uri))
+                    // A client per download, so it goes through HttpClient.DefaultProxy as it is now.
+                    using (var http = new HttpClient())
+                    using (var stream = await http.GetStreamAsync(uri.Uri))
                         await stream.CopyToAsync(memory);
                     break;
                 case FileImageSource file:
