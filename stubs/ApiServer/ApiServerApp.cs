@@ -72,6 +72,7 @@ namespace ApiServer
             NetworkApprovalRoutes.Map(app, store);
             DashboardRoutes.Map(app, store);
             ReportRoutes.Map(app, store);
+            OfflineRoutes.Map(app, store);
 
             return app;
         }
