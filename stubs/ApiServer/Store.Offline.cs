@@ -137,8 +137,9 @@ namespace ApiServer
             string file = Path.Combine(Path.GetTempPath(), "apiserver-offline-" + Guid.NewGuid().ToString("N") + ".db");
             try
             {
-                // Dates are kept as ticks, as the app opens the file (storeDateTimeAsTicks); the key is
-                // the app's (plain SQLite ignores it).
+                // Dates are kept as ticks, as the app opens the file (storeDateTimeAsTicks), but as
+                // text where its queries compare or parse them as text; the key is the app's (plain
+                // SQLite ignores it).
                 var connection = new SQLiteConnectionString(file, SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite, true, OfflineSqlitePassword);
                 using (var db = new SQLiteConnection(connection))
                 {
@@ -518,6 +519,15 @@ namespace ApiServer
             decimal qty = w.Sum(r => r.decQtyOnHand);
             decimal[] sp = { p.decSellingPrice1, p.decSellingPrice2, p.decSellingPrice3, p.decSellingPrice4, p.decSellingPrice5 };
             string Desc(string stored, int n) => string.IsNullOrWhiteSpace(stored) ? "Selling Price " + n : stored;
+            // Quantities sold per month: [0] this month, [1] last month ... [12], [13] next month.
+            var sold = new decimal[14];
+            int thisMonth = Store.Today.Year * 12 + Store.Today.Month;
+            foreach (var s in _store.SalesLines(item.intInvID))
+            {
+                int ago = thisMonth - (s.dtTrxDate.Year * 12 + s.dtTrxDate.Month);
+                if (ago >= 0 && ago <= 12) sold[ago] += s.decQty;
+                else if (ago == -1) sold[13] += s.decQty;
+            }
             string picture = item.Images.Count == 0 ? null : Convert.ToBase64String(item.Thumbnail ?? _store.ImageBytes(item.Images[0]));
 
             return Row.Of(f)
@@ -537,6 +547,10 @@ namespace ApiServer
                 .Set("varDynamicDesc1", Desc(p.varDynamicDesc1, 1)).Set("varDynamicDesc2", Desc(p.varDynamicDesc2, 2)).Set("varDynamicDesc3", Desc(p.varDynamicDesc3, 3))
                 .Set("varDynamicDesc4", Desc(p.varDynamicDesc4, 4)).Set("varDynamicDesc5", Desc(p.varDynamicDesc5, 5))
                 .Set("decOrderLevel", p.decOrderLevel)
+                .Set("decSalQty00", sold[0]).Set("decSalQty01", sold[1]).Set("decSalQty02", sold[2]).Set("decSalQty03", sold[3])
+                .Set("decSalQty04", sold[4]).Set("decSalQty05", sold[5]).Set("decSalQty06", sold[6]).Set("decSalQty07", sold[7])
+                .Set("decSalQty08", sold[8]).Set("decSalQty09", sold[9]).Set("decSalQty10", sold[10]).Set("decSalQty11", sold[11])
+                .Set("decSalQty12", sold[12]).Set("decSalQtyNextMth", sold[13])
                 .Set("decQtyOnHand", qty).Set("decQtyOnFaulty", w.Sum(r => r.decQtyOnFaulty)).Set("decQtyOnPurRtn", w.Sum(r => r.decQtyOnPurRtn))
                 .Set("decQtyOnPO", w.Sum(r => r.decQtyOnPO)).Set("decQtyOnSO", w.Sum(r => r.decQtyOnSO)).Set("decQtyOnPendRtn", w.Sum(r => r.decQtyOnPendRtn))
                 .Set("varMobileLeftDisplayLine1", f.varDesc).Set("varMobileLeftDisplayLine2", f.varModel)
@@ -588,7 +602,9 @@ namespace ApiServer
         {
             long SalesmanOf(long intCustID) => _store.FindCustomer(intCustID)?.intSalManID ?? 0;
 
+            // The order date as text: the order details parse it (Convert.ToDateTime of dtSODate AS varSODate).
             Row Order(SalesOrderGeneralOutputModel g) => Row.Of(g)
+                .Set("dtSODate", Text(g.dtSODate))
                 .Set("decSOAfterCalcAmt", (decimal?)(g.decTotalAmt + g.decGSTAmt + g.decRoundAmt))
                 .Set("intCurrID", Currency(g.charCurrCode, g.decCurrRate))
                 .Set("intSalManID", SalesmanOf(g.intCustID));
