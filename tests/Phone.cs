@@ -30,6 +30,8 @@ namespace Daltelor.APSMobile.Tests
             Directory.CreateDirectory(DataRoot);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataRoot);
 
+            // A test's server reads its settings once: no file watchers piling up over the run.
+            Environment.SetEnvironmentVariable("DOTNET_hostBuilder__reloadConfigOnChange", "false");
             Server = ApiServer.ApiServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
             Server.StartAsync().GetAwaiter().GetResult();
             HttpClient.DefaultProxy = new WebProxy(Server.Urls.First());
@@ -66,6 +68,7 @@ namespace Daltelor.APSMobile.Tests
         public void Dispose()
         {
             Server.StopAsync().GetAwaiter().GetResult();
+            Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
     }
 }
