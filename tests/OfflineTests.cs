@@ -142,7 +142,9 @@ namespace Daltelor.APSMobile.Tests
             int ordersOnServer = Store.SalesOrders.Count;
 
             Run("tap Transaction");
-            Run("tap Sales Order");
+            var listing = Run("tap Sales Order");
+            var fromServer = Store.SalesOrders.First(o => !string.Equals(o.General.blnIsDelete, "True", StringComparison.OrdinalIgnoreCase));
+            Assert.Contains(fromServer.General.dtSODate.ToString("dd MMM yyyy"), listing);
             Run("tap {PlusIcon}");
             Run("tap Pick a Customer");
             Run("tap JAYA MOTOR");

@@ -592,11 +592,13 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         {
             var keyword = SearchFilters.varKeywords ?? "";
 
-            // varTrxStatus must not be null, because the model's setter upper-cases it.
+            // varTrxStatus must not be null, because the model's setter upper-cases it. The offline
+            // view holds the order date as text (as the details page reads it); it is handed over as
+            // ticks, which is how the connection reads dates.
             var query = "SELECT\tso.intSONo\n" +
                         ",\t\tso.varTrxNo\n" +
                         ",\t\tIFNULL(so.varTrxStatus, '') AS varTrxStatus\n" +
-                        ",\t\tso.dtSODate\n" +
+                        ",\t\tCAST((julianday(so.dtSODate) - julianday('0001-01-01')) * 864000000000 AS INTEGER) AS dtSODate\n" +
                         ",\t\tso.decSOAfterCalcAmt\n" +
                         ",\t\tc.varCustShortNm\n" +
                         ",\t\tc.charCustType\n" +
