@@ -173,68 +173,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
                 try
                 {
-                    if (AppHelper.IsDemoApp)
-                    {
-                        var tempObvValue = new ObservableItemCollection<DirectInvoiceListingOutputModel>()
-                        {
-                            new DirectInvoiceListingOutputModel()
-                            {
-                                intDONo = 1011,
-                                dtCustDODate = new DateTime(2019,12,18),
-                                varTrxNo = "IV1912/0011",
-                                varCustShortNm = "NORTHWIND FOOTWEAR",
-                                charCustType = "CR",
-                                charRef = "A013",
-                                charCurrCode = "RM",
-                                decDOAfterCalcAmt = 1050.53M,
-                                blnIsAllowDelete = true,
-                            },
-                            new DirectInvoiceListingOutputModel()
-                            {
-                                intDONo = 1008,
-                                dtCustDODate = new DateTime(2019,12,17),
-                                varTrxNo = "IV1912/0008",
-                                varCustShortNm = "DELTA MOTOR SUPPLY",
-                                charCustType = "CR",
-                                charRef = "C010",
-                                charCurrCode = "RM",
-                                decDOAfterCalcAmt = 320.00M,
-                            },
-                            new DirectInvoiceListingOutputModel()
-                            {
-                                intDONo = 1005,
-                                dtCustDODate = new DateTime(2019,12,16),
-                                varTrxNo = "IV1912/0005",
-                                varCustShortNm = "BRIGHTLINE EQUIPMENT",
-                                charCustType = "CR",
-                                charRef = "A008",
-                                charCurrCode = "RM",
-                                decDOAfterCalcAmt = 88.90M,
-                                blnIsReadOnly = true,
-                            },
-                            new DirectInvoiceListingOutputModel()
-                            {
-                                intDONo = 1004,
-                                dtCustDODate = new DateTime(2019,12,16),
-                                varTrxNo = "IV1912/0004",
-                                varCustShortNm = "EVERGREEN TRADING LTD",
-                                charCustType = "CR",
-                                charRef = "A016",
-                                charCurrCode = "RM",
-                                varTrxStatus = "Deleted",
-                                bitIsDelete = true,
-                                blnIsReadOnly = true,
-                            },
-                        };
-
-                        // The total count is carried on the first row, the way the server does it.
-                        tempObvValue.FirstOrDefault().intRecordCount = tempObvValue.Count;
-
-                        OrderCount = tempObvValue.Count;
-
-                        Orders.AddRange(tempObvValue);
-                    }
-                    else if (AppHelper.CurrentApp.CurrentServer.Info.IsOfflineServer)
+                    if (AppHelper.CurrentApp.CurrentServer.Info.IsOfflineServer)
                     {
                         // Invoices saved on this device come first and are all loaded on the first
                         // page. Later pages only fetch rows from the offline database, so the
@@ -299,7 +238,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// <returns></returns>
         public async Task LoadMoreData()
         {
-            if (IsLoadOnDemandEnabled && !IsPageSearching && !AppHelper.IsDemoApp)
+            if (IsLoadOnDemandEnabled && !IsPageSearching)
             {
                 // Kept so a failed fetch can roll back and the next scroll asks for the same page.
                 var lastPageNo = SearchFilters.intCurrentPageNo;
@@ -455,11 +394,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// </summary>
         private async void OnDeleteDirectInvoiceCommand(DirectInvoiceListingOutputModel mdlSelected)
         {
-            if (AppHelper.IsDemoApp)
-            {
-                DependencyService.Get<IToastMessageService>().LongAlert("You cannot delete an order in demo mode.");
-            }
-            else if (!mdlSelected.IsLocalMode)
+            if (!mdlSelected.IsLocalMode)
             {
                 if (AppHelper.CurrentApp.CurrentServer.Info.IsOfflineServer)
                 {

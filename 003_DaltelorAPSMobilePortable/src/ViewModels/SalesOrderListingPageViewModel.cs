@@ -179,75 +179,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
                 try
                 {
-                    if (AppHelper.IsDemoApp)
-                    {
-                        var tempObvValue = new ObservableItemCollection<SalesOrderListingOutputModel>()
-                        {
-                            new SalesOrderListingOutputModel()
-                            {
-                                intSONo = 1012,
-                                dtSODate = new DateTime(2019,12,18),
-                                varTrxNo = "SO1912/0012",
-                                varCustShortNm = "NORTHWIND FOOTWEAR",
-                                charCustType = "CR",
-                                charRef = "A013",
-                                charCurrCode = "RM",
-                                varSalmanNm = "SAM SAMPLE",
-                                varTrxStatus = "Pending",
-                                decSOAfterCalcAmt = 1050.53M,
-                                blnIsAllowDelete = true,
-                            },
-                            new SalesOrderListingOutputModel()
-                            {
-                                intSONo = 1009,
-                                dtSODate = new DateTime(2019,12,17),
-                                varTrxNo = "SO1912/0009",
-                                varCustShortNm = "DELTA MOTOR SUPPLY",
-                                charCustType = "CR",
-                                charRef = "C010",
-                                charCurrCode = "RM",
-                                varSalmanNm = "JO DOE",
-                                varTrxStatus = "Partial",
-                                decSOAfterCalcAmt = 320.00M,
-                            },
-                            new SalesOrderListingOutputModel()
-                            {
-                                intSONo = 1006,
-                                dtSODate = new DateTime(2019,12,16),
-                                varTrxNo = "SO1912/0006",
-                                varCustShortNm = "BRIGHTLINE EQUIPMENT",
-                                charCustType = "CS",
-                                charRef = "A008",
-                                charCurrCode = "RM",
-                                varSalmanNm = "SAM SAMPLE",
-                                varTrxStatus = "Delivered",
-                                decSOAfterCalcAmt = 88.90M,
-                                blnIsReadOnly = true,
-                            },
-                            new SalesOrderListingOutputModel()
-                            {
-                                intSONo = 1004,
-                                dtSODate = new DateTime(2019,12,16),
-                                varTrxNo = "SO1912/0004",
-                                varCustShortNm = "EVERGREEN TRADING LTD",
-                                charCustType = "CR",
-                                charRef = "A016",
-                                charCurrCode = "RM",
-                                varSalmanNm = "JO DOE",
-                                varTrxStatus = "Deleted",
-                                decSOAfterCalcAmt = 0.00M,
-                                blnIsReadOnly = true,
-                            },
-                        };
-
-                        // The total count is carried on the first row, the way the server does it.
-                        tempObvValue.FirstOrDefault().intRecordCount = tempObvValue.Count;
-
-                        OrderCount = tempObvValue.Count;
-
-                        Orders.AddRange(tempObvValue);
-                    }
-                    else if (AppHelper.CurrentApp.CurrentServer.Info.IsOfflineServer)
+                    if (AppHelper.CurrentApp.CurrentServer.Info.IsOfflineServer)
                     {
                         // Orders saved on this device come first and are all loaded on the first
                         // page. Later pages only fetch rows from the offline database, so the
@@ -312,7 +244,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// <returns></returns>
         public async Task LoadMoreData()
         {
-            if (IsLoadOnDemandEnabled && !IsPageSearching && !AppHelper.IsDemoApp)
+            if (IsLoadOnDemandEnabled && !IsPageSearching)
             {
                 // Kept so a failed fetch can roll back and the next scroll asks for the same page.
                 var lastPageNo = SearchFilters.intCurrentPageNo;
@@ -468,11 +400,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// </summary>
         private async void OnDeleteSalesOrderCommand(SalesOrderListingOutputModel mdlSelected)
         {
-            if (AppHelper.IsDemoApp)
-            {
-                DependencyService.Get<IToastMessageService>().LongAlert("You cannot delete an order in demo mode.");
-            }
-            else if (!mdlSelected.IsLocalMode)
+            if (!mdlSelected.IsLocalMode)
             {
                 if (AppHelper.CurrentApp.CurrentServer.Info.IsOfflineServer)
                 {
