@@ -14,12 +14,6 @@ namespace Daltelor.APSMobile.Tests
         static string Month(int monthsAgo) => Today.AddMonths(-monthsAgo).ToString("MMM yyyy");
         static string Day(DateTime date) => date.ToString("yyyy-MM-dd");
 
-        static string ValueAfter(string screen, string label)
-        {
-            var lines = screen.Split(Environment.NewLine);
-            return lines[Array.IndexOf(lines, label) + 1];
-        }
-
         static int Count(string screen, string part) => screen.Split(Environment.NewLine).Count(l => l.StartsWith(part));
 
         static LedgerEntryRecord Entry(DateTime date, string type, string desc, string no, decimal amount) => new LedgerEntryRecord
@@ -70,15 +64,6 @@ namespace Daltelor.APSMobile.Tests
             return Run("tap " + which);
         }
 
-        static string Printed(Action action)
-        {
-            var console = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(printed);
-            try { action(); }
-            finally { Console.SetOut(console); }
-            return printed.ToString();
-        }
 
         // ---- customers ----
 

@@ -6,12 +6,6 @@ namespace Daltelor.APSMobile.Tests
 {
     public class DashboardTests : PhoneTest
     {
-        static string ValueAfter(string screen, string title)
-        {
-            var lines = screen.Split(Environment.NewLine);
-            return lines[Array.IndexOf(lines, title) + 1];
-        }
-
         [Fact]
         public void DashboardShowsTheStoresFiguresAndReloadsOnPull()
         {

@@ -66,14 +66,13 @@ namespace Daltelor.APSMobile.Tests
         {
             Phone.MainThread.Invoke(() =>
             {
-                var clear = Tree(PopupNavigation.Instance.PopupStack.Last()).OfType<Label>().Single(l => l.IsVisible && l.GestureRecognizers.Any());
+                var clear = Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Label>().Single(l => l.IsVisible && l.GestureRecognizers.Any());
                 ((TapGestureRecognizer)clear.GestureRecognizers[0]).SendTapped(clear);
                 return 0;
             });
             return Run("show");
         }
 
-        static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
         // ---------------------------------------------------------------- the jobs
 

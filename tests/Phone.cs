@@ -46,6 +46,34 @@ namespace Daltelor.APSMobile.Tests
         protected string Run(string command) => Phone.Run(command);
 
         /// <summary>
+        /// The screen line after the one that reads <paramref name="title"/>.
+        /// </summary>
+        protected static string ValueAfter(string screen, string title)
+        {
+            var lines = screen.Split(Environment.NewLine);
+            return lines[Array.IndexOf(lines, title) + 1];
+        }
+
+        /// <summary>
+        /// What the program printed to standard output (the dialer and launcher stand-ins) while the action ran.
+        /// </summary>
+        protected static string Printed(Action action)
+        {
+            var console = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(printed);
+            try { action(); }
+            finally { Console.SetOut(console); }
+            return printed.ToString();
+        }
+
+        /// <summary>
+        /// The element and everything below it.
+        /// </summary>
+        protected static System.Collections.Generic.IEnumerable<Xamarin.Forms.Element> Descendants(Xamarin.Forms.Element element) =>
+            new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
+
+        /// <summary>
         /// Starts the app and opens a page behind the licence check, as tries and tests begin.
         /// </summary>
         protected string StartAt(Func<Xamarin.Forms.Page> page)

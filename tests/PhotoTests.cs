@@ -60,8 +60,6 @@ namespace Daltelor.APSMobile.Tests
 
         static int Count(string screen, string line) => screen.Split(Environment.NewLine).Count(l => l == line);
 
-        static IEnumerable<Element> Descendants(Element element) =>
-            element.LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         T ShownViewModel<T>() => (T)Phone.CurrentPage.BindingContext;
 

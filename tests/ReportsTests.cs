@@ -12,12 +12,6 @@ namespace Daltelor.APSMobile.Tests
 
         static string[] Lines(string screen) => screen.Split(Environment.NewLine);
 
-        static string ValueAfter(string screen, string title)
-        {
-            var lines = Lines(screen);
-            return lines[Array.IndexOf(lines, title) + 1];
-        }
-
         Store TheStore => ApiServerApp.StoreOf(Server);
 
         string OpenReport(string card)

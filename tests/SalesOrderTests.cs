@@ -16,12 +16,6 @@ namespace Daltelor.APSMobile.Tests
     {
         Store TheStore => ApiServerApp.StoreOf(Server);
 
-        static string ValueAfter(string screen, string title)
-        {
-            var lines = screen.Split(Environment.NewLine);
-            return lines[Array.IndexOf(lines, title) + 1];
-        }
-
         static int Rows(string screen) => Regex.Matches(screen, @"^SO\d{4}/\d{4}$", RegexOptions.Multiline).Count;
 
         // Signs in, adds BRG-6203-NSK (12.50) and BRK-DSC-BDX-43512 (210.00) from the inventory by
@@ -63,8 +57,6 @@ namespace Daltelor.APSMobile.Tests
             });
         }
 
-        static IEnumerable<Element> Descendants(Element element) =>
-            new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
 
         SalesOrderRecord Stored(string trxNo)
         {

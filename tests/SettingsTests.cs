@@ -52,12 +52,7 @@ namespace Daltelor.APSMobile.Tests
             var screen = Run("tap About");
             Assert.Contains("Version 1.0.0", screen);
 
-            var console = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(printed);
-            try { Run("tap Client care"); }
-            finally { Console.SetOut(console); }
-            Assert.Contains("[PhoneDialer] dial", printed.ToString());
+            Assert.Contains("[PhoneDialer] dial", Printed(() => Run("tap Client care")));
         }
 
         [Fact]

@@ -23,12 +23,7 @@ namespace Daltelor.APSMobile.Tests
         {
             StartAt(() => new DeviceRegisterSuccessPage(null));
 
-            var console = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(printed);
-            try { Run("tap CALL SUPPORT"); }
-            finally { Console.SetOut(console); }
-            Assert.Contains("tel:", printed.ToString());
+            Assert.Contains("tel:", Printed(() => Run("tap CALL SUPPORT")));
 
             var screen = Run("tap UNREGISTER");
             Assert.Contains("== Pending Approval ==", screen);
