@@ -12,7 +12,7 @@ using Xunit;
 namespace Daltelor.APSMobile.Tests
 {
     /// <summary>
-    /// Each test gets an empty app data folder, a fresh company-server stand-in in-process as the
+    /// Each test gets an app data folder that does not exist yet (as a new user's), a fresh company-server stand-in in-process as the
     /// proxy of every HTTP call (so the demo server reaches it and the licence server is refused),
     /// and the app started on the phone stand-in as the start program starts it.
     /// </summary>
@@ -27,7 +27,6 @@ namespace Daltelor.APSMobile.Tests
         {
             if (Directory.Exists(DataRoot))
                 Directory.Delete(DataRoot, true);
-            Directory.CreateDirectory(DataRoot);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataRoot);
 
             // A test's server reads its settings once: no file watchers piling up over the run.

@@ -46,10 +46,11 @@ namespace PhoneHost
 
         public void Start(Func<Application> createApp) => Start(null, createApp);
 
-        // Sets up the platform on the main thread, runs beforeApp (the start registers its services there),
+        // Makes the app data folder (a phone always has it), sets up the platform on the main thread, runs beforeApp (the start registers its services there),
         // creates the app, shows its MainPage, sends Start, and waits until the screen settles.
         public void Start(Action beforeApp, Func<Application> createApp)
         {
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             SetUpOnce();
             Current = this;
             s_main.Invoke(() =>
