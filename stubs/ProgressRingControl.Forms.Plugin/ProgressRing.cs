@@ -11,9 +11,6 @@ namespace ProgressRingControl.Forms.Plugin
         public static readonly BindableProperty RingProgressColorProperty =
             BindableProperty.Create(nameof(RingProgressColor), typeof(Color), typeof(ProgressRing), Color.Default);
 
-        public static readonly BindableProperty RingBaseColorProperty =
-            BindableProperty.Create(nameof(RingBaseColor), typeof(Color), typeof(ProgressRing), Color.Default);
-
         public static readonly BindableProperty RingThicknessProperty =
             BindableProperty.Create(nameof(RingThickness), typeof(double), typeof(ProgressRing), 5.0);
 
@@ -21,12 +18,6 @@ namespace ProgressRingControl.Forms.Plugin
         {
             get { return (Color)GetValue(RingProgressColorProperty); }
             set { SetValue(RingProgressColorProperty, value); }
-        }
-
-        public Color RingBaseColor
-        {
-            get { return (Color)GetValue(RingBaseColorProperty); }
-            set { SetValue(RingBaseColorProperty, value); }
         }
 
         public double RingThickness

@@ -20,7 +20,7 @@ namespace Telerik.XamarinForms.DataControls
     /// the item as BindingContext (under a header per group when GroupDescriptors are set, or the
     /// EmptyViewTemplate's view when there are no items); a tappable "Load more" label while
     /// IsLoadOnDemandEnabled; the FooterTemplate's view. Rows follow the items as they change.
-    /// Tapping a row selects its item (unless SelectionMode is None) and raises ItemTapped.
+    /// Tapping a row selects its item (unless SelectionMode is None).
     /// </summary>
     public class RadListView : ContentView
     {
@@ -36,7 +36,7 @@ namespace Telerik.XamarinForms.DataControls
         public static readonly BindableProperty FooterTemplateProperty = Create(nameof(FooterTemplate), typeof(DataTemplate), null,
             (b, o, n) => ((RadListView)b).footer.Content = MakeView((DataTemplate)n, null, (RadListView)b));
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListView), null,
-            BindingMode.TwoWay, propertyChanged: (b, o, n) => ((RadListView)b).SelectionChanged?.Invoke(b, EventArgs.Empty));
+            BindingMode.TwoWay);
         public static readonly BindableProperty SelectionModeProperty = Create(nameof(SelectionMode), typeof(SelectionMode), SelectionMode.Single, null);
         public static readonly BindableProperty IsPullToRefreshEnabledProperty = Create(nameof(IsPullToRefreshEnabled), typeof(bool), false,
             (b, o, n) => ((RadListView)b).pullToRefresh.IsVisible = (bool)n);
@@ -44,7 +44,6 @@ namespace Telerik.XamarinForms.DataControls
         public static readonly BindableProperty IsLoadOnDemandEnabledProperty = Create(nameof(IsLoadOnDemandEnabled), typeof(bool), false,
             (b, o, n) => ((RadListView)b).loadMore.IsVisible = (bool)n);
         public static readonly BindableProperty LoadOnDemandModeProperty = Create(nameof(LoadOnDemandMode), typeof(LoadOnDemandMode), LoadOnDemandMode.Automatic, null);
-        public static readonly BindableProperty IsSwipeEnabledProperty = Create(nameof(IsSwipeEnabled), typeof(bool), false, null);
         public static readonly BindableProperty SwipeOffsetProperty = Create(nameof(SwipeOffset), typeof(Thickness), default(Thickness), null);
         public static readonly BindableProperty SwipeThresholdProperty = Create(nameof(SwipeThreshold), typeof(double), 0d, null);
         public static readonly BindableProperty LayoutDefinitionProperty = Create(nameof(LayoutDefinition), typeof(ListViewLayoutBase), null, null);
@@ -71,10 +70,6 @@ namespace Telerik.XamarinForms.DataControls
         public event EventHandler<PullToRefreshRequestedEventArgs> PullToRefreshRequested;
 
         public event EventHandler LoadOnDemand;
-
-        public event EventHandler<ItemTapEventArgs> ItemTapped;
-
-        public event EventHandler SelectionChanged;
 
         public ObservableCollection<PropertyGroupDescriptor> GroupDescriptors { get; } = new ObservableCollection<PropertyGroupDescriptor>();
 
@@ -107,8 +102,6 @@ namespace Telerik.XamarinForms.DataControls
         public bool IsLoadOnDemandEnabled { get => (bool)GetValue(IsLoadOnDemandEnabledProperty); set => SetValue(IsLoadOnDemandEnabledProperty, value); }
 
         public LoadOnDemandMode LoadOnDemandMode { get => (LoadOnDemandMode)GetValue(LoadOnDemandModeProperty); set => SetValue(LoadOnDemandModeProperty, value); }
-
-        public bool IsSwipeEnabled { get => (bool)GetValue(IsSwipeEnabledProperty); set => SetValue(IsSwipeEnabledProperty, value); }
 
         public Thickness SwipeOffset { get => (Thickness)GetValue(SwipeOffsetProperty); set => SetValue(SwipeOffsetProperty, value); }
 
@@ -256,7 +249,6 @@ namespace Telerik.XamarinForms.DataControls
         {
             if (SelectionMode != SelectionMode.None)
                 SetValueFromRenderer(SelectedItemProperty, item);
-            ItemTapped?.Invoke(this, new ItemTapEventArgs(item));
         }
 
         void OnPullToRefresh()

@@ -13,7 +13,7 @@ namespace Telerik.XamarinForms.Primitives
     {
         public static readonly BindableProperty IsCheckedProperty =
             BindableProperty.Create(nameof(IsChecked), typeof(bool), typeof(RadCheckBox), false, BindingMode.TwoWay,
-                propertyChanged: (b, o, n) => ((RadCheckBox)b).OnIsCheckedChanged((bool)o, (bool)n));
+                propertyChanged: (b, o, n) => ((RadCheckBox)b).OnIsCheckedChanged((bool)n));
 
         public RadCheckBox()
         {
@@ -36,11 +36,11 @@ namespace Telerik.XamarinForms.Primitives
 
         public Color UncheckedColor { get; set; }
 
-        void OnIsCheckedChanged(bool oldValue, bool newValue)
+        void OnIsCheckedChanged(bool newValue)
         {
             if (IsToggled != newValue)
                 IsToggled = newValue;
-            IsCheckedChanged?.Invoke(this, new IsCheckedChangedEventArgs(oldValue, newValue));
+            IsCheckedChanged?.Invoke(this, new IsCheckedChangedEventArgs());
         }
     }
 }

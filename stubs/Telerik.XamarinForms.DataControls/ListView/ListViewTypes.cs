@@ -18,15 +18,4 @@ namespace Telerik.XamarinForms.DataControls.ListView
     public class PullToRefreshRequestedEventArgs : EventArgs
     {
     }
-
-    /// <summary>Arguments of RadListView.ItemTapped: the tapped item.</summary>
-    public class ItemTapEventArgs : EventArgs
-    {
-        public ItemTapEventArgs(object item)
-        {
-            Item = item;
-        }
-
-        public object Item { get; }
-    }
 }

@@ -6,14 +6,5 @@ namespace Telerik.XamarinForms.Primitives.CheckBox
     /// <summary>Arguments of RadCheckBox.IsCheckedChanged.</summary>
     public class IsCheckedChangedEventArgs : EventArgs
     {
-        public IsCheckedChangedEventArgs(bool oldValue, bool newValue)
-        {
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
-
-        public bool OldValue { get; }
-
-        public bool NewValue { get; }
     }
 }

@@ -15,10 +15,6 @@ namespace Daltelor.MCore.Interfaces
         void SetAssemblyNameForView(string assembly_name);
 
         Page CreatePage(Type viewModelType);
-        Page CreatePage(Type viewModelType, params object[] args);
-
-        Task NavigateToRootAsync();
-        Task NavigateToRootAsync(bool isAnimated);
 
         Task<Page> NavigateBackAsync();
         Task<Page> NavigateBackAsync(bool isAnimated);
@@ -31,7 +27,6 @@ namespace Daltelor.MCore.Interfaces
         Task<Page> NavigateToAsync<TViewModel>(bool isShowLoading, bool isAnimated) where TViewModel : IViewModelBase;
         Task<Page> NavigateToAsync<TViewModel>(bool isShowLoading, bool isAnimated, params object[] args) where TViewModel : IViewModelBase;
 
-        Task<Page> SlowNavigateToAsync<TViewModel>() where TViewModel : IViewModelBase;
         Task<Page> SlowNavigateToAsync<TViewModel>(bool isShowLoading, bool isAnimated) where TViewModel : IViewModelBase;
         Task<Page> SlowNavigateToAsync<TViewModel>(bool isShowLoading, bool isAnimated, params object[] args) where TViewModel : IViewModelBase;
     }
