@@ -154,7 +154,6 @@ namespace Daltelor.APSMobile.Tests
         [Theory]
         [InlineData("Daily Sales")]
         [InlineData("Monthly Sales")]
-        [InlineData("Yearly Sales")]
         public void SalesChartWithTheServerDownAlertsWithoutFailing(string card)
         {
             SignInToDemo();

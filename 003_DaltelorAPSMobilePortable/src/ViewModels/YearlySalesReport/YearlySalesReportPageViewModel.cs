@@ -153,8 +153,6 @@ namespace Daltelor.APSMobile.Portable.ViewModels.YearlySalesReport
 
         public void ApplyData()
         {
-            if (ChartModel == null)
-                return;
             if(ChartModel.IsUseDetailsColor)
             {
                 PaletteMode = SeriesPaletteMode.DataPoint;
