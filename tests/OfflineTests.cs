@@ -198,7 +198,8 @@ namespace Daltelor.APSMobile.Tests
 
             var screen = Run("tap Check For Update");
             Assert.Contains("All set!", screen);
-            Assert.Single(Store.OfflineVersions);
+            Assert.Contains("Current version: v" + first, screen);
+            Assert.DoesNotContain("Update available!", screen);
 
             lock (Store.Lock)
                 Store.FindCustomer(3001).Info.decCreditLimit = 25000;
