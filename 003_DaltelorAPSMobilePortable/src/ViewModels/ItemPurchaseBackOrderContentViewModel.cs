@@ -50,7 +50,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
         #region Search Filters
         /// <summary>
-        /// The default period covers the months from GetMonthFrom(6) to GetMonthTo().
+        /// The default period covers the months from GetMonthFrom(6) to GetMonthTo(1).
         /// </summary>
         private ItemPurchaseBackOrderInputModel _searchFilters = new ItemPurchaseBackOrderInputModel
         {
