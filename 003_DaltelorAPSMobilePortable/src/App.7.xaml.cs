@@ -19,7 +19,7 @@ namespace Daltelor.APSMobile.Portable
             {
                 var root = new Grid { RowSpacing = 0 };
                 root.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                root.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                root.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 
                 var header = new Grid
                 {
