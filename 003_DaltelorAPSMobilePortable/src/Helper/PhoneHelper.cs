@@ -35,10 +35,17 @@ namespace Daltelor.APSMobile.Portable.Helper
                         || DeviceInfo.Platform != DevicePlatform.iOS)
                     {
                         // The dialer is opened on the main thread, so exceptions thrown inside it
-                        // are not caught by this method's handlers.
+                        // are handled within the callback itself.
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            PhoneDialer.Open(phoneNo);
+                            try
+                            {
+                                PhoneDialer.Open(phoneNo);
+                            }
+                            catch (Exception ex)
+                            {
+                                ErrorHelper.LogAndAlert(ex);
+                            }
                         });
                     }
                 }
