@@ -183,9 +183,9 @@ namespace Daltelor.APSMobile.Portable.Models
 
         private string ColorToString(Color color)
         {
-            // Color.R/G/B are doubles from 0 to 1, so this writes fractions such as
-            // "0.49,0.82,0.39". Reading that back through StringToColor fails int.Parse.
-            return $"{color.R},{color.G},{color.B}";
+            // Color.R/G/B are doubles from 0 to 1, so each is scaled back to a 0-255 integer
+            // such as "125,210,100", which StringToColor can read back.
+            return $"{(int)Math.Round(color.R * 255)},{(int)Math.Round(color.G * 255)},{(int)Math.Round(color.B * 255)}";
         }
 
         #endregion
