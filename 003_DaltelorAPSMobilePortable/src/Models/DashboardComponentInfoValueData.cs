@@ -61,10 +61,9 @@ namespace Daltelor.APSMobile.Portable.Models
         {
             get
             {
-                // Reads the channels as Color's 0-1 doubles, so the text is fractional and not the
-                // 0-255 form the setter parses.
+                // Scales Color's 0-1 doubles to the 0-255 integer form the setter parses.
                 Color color = this.clrColor;
-                return $"{color.R},{color.G},{color.B}";
+                return $"{(int)Math.Round(color.R * 255)},{(int)Math.Round(color.G * 255)},{(int)Math.Round(color.B * 255)}";
             }
             set
             {
