@@ -147,7 +147,7 @@ namespace Daltelor.APSMobile.Portable.Models
             get
             {
                 Color color = this.clrColor;
-                return $"{color.R},{color.G},{color.B}";
+                return $"{(int)Math.Round(color.R * 255)},{(int)Math.Round(color.G * 255)},{(int)Math.Round(color.B * 255)}";
             }
             set
             {
