@@ -434,12 +434,12 @@ namespace Daltelor.APSMobile.Portable.Models
         /// Purchase Dury Tax amount (custom) interval 1 to 0.05
         /// </summary>
         [Required]
-        public long decPurDutyTax { get; set; }
+        public decimal decPurDutyTax { get; set; }
         /// <summary>
         /// Purchase tax amount (GST or other) interval 1 to 0.05
         /// </summary>
         [Required]
-        public long decPurSalesTax { get; set; }
+        public decimal decPurSalesTax { get; set; }
         /// <summary>
         /// Quantity on hand of the product
         /// </summary>
