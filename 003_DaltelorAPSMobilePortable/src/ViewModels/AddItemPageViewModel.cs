@@ -499,19 +499,17 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
         private async Task<long> GetOfflineInventoryCountAsync()
         {
-            // Each filter is passed as a bound parameter wrapped in %...%. An empty filter becomes
-            // "%%", which in SQLite matches any non-null value, so it filters out only rows where
-            // that column is NULL.
+            // The count uses the same conditions as the row query, so the total matches the rows
+            // that paging can load.
+            var args = new List<object>();
+            var conditions = GetOfflineSearchConditions(args);
             var count = await OfflineDataHelper.SharedOfflineQueryAsync<RecordCount>("SELECT COUNT(*) AS intRecordCount\n" +
                                                                                     "FROM mvwInv_StockForOfflineTbl\n" +
-                                                                                    "WHERE varFullKeywords LIKE ?\n" +
-                                                                                    "AND charItemCode LIKE ?\n" +
-                                                                                    "AND varFullDesc LIKE ?\n" +
-                                                                                    "AND varFullModel LIKE ?\n" +
-                                                                                    "AND varGrpNmForDisplay LIKE ?\n" +
-                                                                                    "AND varBrandNmForDisplay LIKE ?\n" +
-                                                                                    "AND varItemTypeNmForDisplay LIKE ?",
-                                                                                    $"%{SearchFilters.varKeywords}%", $"%{SearchFilters.charItemCode}%", $"%{SearchFilters.varDesc}%", $"%{SearchFilters.varModel}%", $"%{SearchFilters.varGrpNm}%", $"%{SearchFilters.varBrandNm}%", $"%{SearchFilters.varItemTypeNm}%");
+                                                                                    "WHERE\n" +
+                                                                                    "blnIsDelete LIKE 'FALSE'\n" +
+                                                                                    "AND intInvID NOT LIKE '1'\n" +
+                                                                                    conditions,
+                                                                                    args.ToArray());
 
             // This returns 0 when the query gives no row, so callers can treat 0 as "nothing to
             // load".
@@ -542,21 +540,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             }
             else
             {
-                // This splits on single spaces, so "brake pad" becomes two terms. Two spaces in a
-                // row give an empty term, whose "%%" matches any non-null keyword value.
-                var splittedKeywords = SearchFilters.varKeywords.Split(' ');
-                string keywords = "AND (";
-                // The terms are joined with OR, so a row that matches any one word is returned.
-                foreach (var key in splittedKeywords)
-                {
-                    keywords += "varFullKeywords LIKE ? OR ";
-                    args.Add($"%{key}%");
-                }
-                // This removes the trailing "OR " (3 characters) and keeps the space before it.
-                // For example, "AND (varFullKeywords LIKE ? OR " becomes "AND (varFullKeywords
-                // LIKE ? ", and the list is then closed with ") ".
-                keywords = keywords.Substring(0, keywords.Length - 3);
-                keywords += ") ";
+                string keywords = GetOfflineSearchConditions(args);
 
                 query = "SELECT *\n" +
                         "FROM mvwInv_StockForOfflineTbl \n" +
@@ -572,6 +556,33 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             // branch it is empty.
             var result = await OfflineDataHelper.SharedOfflineQueryAsync<InventoryListingOutputModel>(query, args.ToArray());
             return result;
+        }
+
+        /// <summary>
+        /// The conditions that the count and the row query share. The keywords are joined with
+        /// OR, as in the inventory listing, so a row that matches any one word is returned; the
+        /// empty terms that extra spaces give are skipped. Each filter that is set adds its own
+        /// condition.
+        /// </summary>
+        private string GetOfflineSearchConditions(List<object> args)
+        {
+            var conditions = "";
+            var keys = (SearchFilters.varKeywords ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (keys.Length > 0)
+            {
+                conditions += "AND (" + string.Join(" OR ", keys.Select(key => "varFullKeywords LIKE ?")) + ")\n";
+                args.AddRange(keys.Select(key => $"%{key}%"));
+            }
+            var columns = new[] { "charItemCode", "varFullDesc", "varFullModel", "varGrpNmForDisplay", "varBrandNmForDisplay", "varItemTypeNmForDisplay" };
+            var values = new object[] { SearchFilters.charItemCode, SearchFilters.varDesc, SearchFilters.varModel, SearchFilters.varGrpNm, SearchFilters.varBrandNm, SearchFilters.varItemTypeNm };
+            for (var i = 0; i < columns.Length; i++)
+            {
+                var value = values[i]?.ToString();
+                if (string.IsNullOrEmpty(value)) continue;
+                conditions += $"AND {columns[i]} LIKE ?\n";
+                args.Add($"%{value}%");
+            }
+            return conditions;
         }
 
         /// <summary>
