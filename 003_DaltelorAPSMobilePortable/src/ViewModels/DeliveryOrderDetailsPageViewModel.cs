@@ -456,7 +456,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                                 {
                                     // Existing rows are read before the transaction because the
                                     // synchronous connection inside it cannot await.
-                                    var existingItems = await conn.QueryAsync<LocalSalesOrderItemModel>($"SELECT * FROM {nameof(LocalSalesOrderItemModel)} WHERE intDONo = ?", localGeneral.intDONo);
+                                    var existingItems = await conn.QueryAsync<LocalDeliveryOrderItemModel>($"SELECT * FROM {nameof(LocalDeliveryOrderItemModel)} WHERE intDONo = ?", localGeneral.intDONo);
 
                                     await conn.RunInTransactionAsync(conn2 =>
                                     {
@@ -576,11 +576,11 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 }
             }
 
-            // Create LocalSalesOrderItem table, if none.
+            // Create LocalDeliveryOrderItem table, if none.
             {
-                if (!await conn.IsTableExistAsync(nameof(LocalSalesOrderItemModel)))
+                if (!await conn.IsTableExistAsync(nameof(LocalDeliveryOrderItemModel)))
                 {
-                    await conn.CreateTableAsync(typeof(LocalSalesOrderItemModel), CreateFlags.AutoIncPK);
+                    await conn.CreateTableAsync(typeof(LocalDeliveryOrderItemModel), CreateFlags.AutoIncPK);
                 }
             }
 
@@ -804,22 +804,22 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         {
             string strQueryString =
             "SELECT\tso.*\n" +
-            $"FROM\t\t{nameof(LocalSalesOrderGeneralModel)} so\n" +
-            $"WHERE\t\tso.intSONo = {CurrentOrder.intDONo}\n";
+            $"FROM\t\t{nameof(LocalDeliveryOrderGeneralModel)} so\n" +
+            $"WHERE\t\tso.intDONo = {CurrentOrder.intDONo}\n";
 
-            var result = await LocalDataHelper.SharedOfflineQueryAsync<LocalSalesOrderGeneralModel>(strQueryString);
-            return ModelHelper.MapToObject<LocalSalesOrderGeneralModel, DeliveryOrderGeneralOutputModel>(result).FirstOrDefault();
+            var result = await LocalDataHelper.SharedOfflineQueryAsync<LocalDeliveryOrderGeneralModel>(strQueryString);
+            return ModelHelper.MapToObject<LocalDeliveryOrderGeneralModel, DeliveryOrderGeneralOutputModel>(result).FirstOrDefault();
         }
 
         private async Task<List<DeliveryOrderItemOutputModel>> GetLocalOrderItemsAsync()
         {
             string strQueryString =
             "SELECT\tsod.*\n" +
-            $"FROM\t\t{nameof(LocalSalesOrderItemModel)} sod\n" +
-            $"WHERE\t\tsod.intSoNo = {CurrentOrder.intDONo}\n";
+            $"FROM\t\t{nameof(LocalDeliveryOrderItemModel)} sod\n" +
+            $"WHERE\t\tsod.intDONo = {CurrentOrder.intDONo}\n";
 
-            var result = await LocalDataHelper.SharedOfflineQueryAsync<LocalSalesOrderItemModel>(strQueryString);
-            return ModelHelper.MapToObject<LocalSalesOrderItemModel, DeliveryOrderItemOutputModel>(result);
+            var result = await LocalDataHelper.SharedOfflineQueryAsync<LocalDeliveryOrderItemModel>(strQueryString);
+            return ModelHelper.MapToObject<LocalDeliveryOrderItemModel, DeliveryOrderItemOutputModel>(result);
         }
 
         protected override async void OnBackCommand()
