@@ -283,9 +283,9 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             {
                 try
                 {
-                    // If the request throws, this HUD is not dismissed in the catch or finally
-                    // block. Unlike the customer list, the page number is not rolled back on
-                    // failure, so the next scroll skips the failed page.
+                    // If the request throws, this HUD is dismissed in the catch block. As in the
+                    // customer list, the page number is rolled back on failure, so the next scroll
+                    // retries the failed page.
                     await Task.Run(() => DependencyService.Get<IHUDService>().Show("Loading More Data..", -1, MaskType.Black));
 
                     IsPageSearching = true;
@@ -298,6 +298,13 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    if (IsPageSearching == true)
+                    {
+                        SearchFilters.intCurrentPageNo--;
+                    }
+
+                    DependencyService.Get<IHUDService>().Dismiss();
+
                     ErrorHelper.LogAndAlert("Failed to load more delivery orders.", ex);
                 }
                 finally
