@@ -290,9 +290,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                             DependencyService.Get<IToastMessageService>().LongAlert("You are now in view only mode");
                         }
                         // In Edit mode, the server's read-only flag decides whether editing is
-                        // allowed. A deleted transaction is made read-only only if that flag is
-                        // also set.
-                        IsReadOnly = General.blnIsReadOnly;
+                        // allowed. A deleted transaction is always made read-only.
+                        IsReadOnly = isDeleted || General.blnIsReadOnly;
                     }
                 }
                 catch (Exception e)
