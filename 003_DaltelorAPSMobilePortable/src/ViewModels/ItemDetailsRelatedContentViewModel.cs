@@ -123,11 +123,11 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
             List<string> where = new List<string>();
 
-            // varOENo and charSuppItemCode are dereferenced without a null check, unlike item code
-            // and OEM below; a null field throws and the load fails. Single quotes are doubled for
+            // varOENo and charSuppItemCode may be null, like item code and OEM below; a null field
+            // adds no search terms. Single quotes are doubled for
             // the SQL literal and ';' is treated as a second list separator.
-            var varOENo = this.Item.varOENo.Trim().ToLower().Replace("'", "''").Replace(";", ",");
-            var charSuppItemCode = this.Item.charSuppItemCode.Trim().ToLower().Replace("'", "''").Replace(";", ",");
+            var varOENo = this.Item.varOENo?.Trim().ToLower().Replace("'", "''").Replace(";", ",");
+            var charSuppItemCode = this.Item.charSuppItemCode?.Trim().ToLower().Replace("'", "''").Replace(";", ",");
             var charItemCode = this.Item.charItemCode?.Replace("'", "''");
             var charOEM = this.Item.charOEM?.Replace("'", "''");
 
