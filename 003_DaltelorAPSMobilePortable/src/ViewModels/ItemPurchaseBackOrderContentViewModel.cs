@@ -382,7 +382,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         private async Task<long> GetOfflinePurchaseBackOderCountAsync()
         {
             var recordCounts = await OfflineDataHelper.SharedOfflineQueryAsync<RecordCount>(
-                    "SELECT COUNT(*)\n" +
+                    "SELECT COUNT(*) AS intRecordCount\n" +
                     "FROM mvwInv_POBackOrderForOfflineTbl\n" +
                     "WHERE intInvID = ?\n" +
                     $"{(SearchFilters.intSuppID > 0 ? "AND intSuppID = ?\n" : "")}" +
