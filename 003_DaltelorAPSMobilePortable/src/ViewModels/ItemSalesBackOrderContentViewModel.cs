@@ -354,7 +354,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             // The total count for the offline source. Its WHERE must stay in step with
             // GetOfflineSalesBackOderAsync, or else ItemCount and the loaded rows disagree and
             // load-on-demand turns on or off at the wrong moment.
-            var result = await OfflineDataHelper.SharedOfflineQueryAsync<RecordCount>(@"SELECT COUNT(*)
+            var result = await OfflineDataHelper.SharedOfflineQueryAsync<RecordCount>(@"SELECT COUNT(*) AS intRecordCount
 FROM mvwInv_SOBackOrderForOfflineTbl
 " + $@"WHERE intInvID = {SearchFilters.intInvID}
 " + (SearchFilters.intCustID > 0 ? $"AND intCustID = {SearchFilters.intCustID}\n" : "") + (SearchFilters.intSalManID > 0 ? $"AND intSalManID = {SearchFilters.intSalManID}\n" : "") + (SearchFilters.intWarehouseID > 0 ? $"AND intWarehouseID = {SearchFilters.intWarehouseID}\n" : "") + $@"AND dtSODate BETWEEN '{SearchFilters.dtPeriodFrom:yyyy-MM-dd HH:mm:ss.fff}' AND '{SearchFilters.dtPeriodTo:yyyy-MM-dd HH:mm:ss.fff}'
