@@ -281,7 +281,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels.OfflineMode
                         if (localMd5.ToLower() == Downloading.MD5.ToLower())
                             Downloading.Status = OfflineDataDownloadStatus.Success;
                         else
-                            Downloading.Status = OfflineDataDownloadStatus.Failed;
+                            throw new Exception("Downloaded offline data file did not match.");
 
                         DownloadProgress = (double)SuccessDownloads.Count / (double)DownloadQueue.Count;
 
