@@ -272,10 +272,12 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
 		private async void OnEditImageCommand()
 		{
+			if (Data == null)
+				return;
 			var page = await DependencyService.Get<INavigationService>().NavigateToAsync<StockImagePageViewModel>(false);
 			if (page.BindingContext is StockImagePageViewModel pageViewModel)
 			{
-				// Data is null when the info request failed, so this line throws in that case.
+				// Data is null when the info request failed, so the editor is not opened in that case.
 				pageViewModel.intInvID = Data.intInvID;
                 pageViewModel.charitemCode = Data.charItemCode;
             }
