@@ -67,8 +67,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
 		#region VARIABLES
 		/// <summary>
-		/// Filled by SaveImageAsync and never reset here, so a second save on the same instance
-		/// appends to what is already in these streams.
+		/// Emptied and refilled by SaveImageAsync on each save, so a second save on the same
+		/// instance replaces what is already in these streams.
 		/// </summary>
 		public Stream EditedImageStream = new MemoryStream();
 		public Stream ThumbnailImageStream = new MemoryStream();
@@ -96,6 +96,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 		#region PUBLIC METHODS
 		public async Task SaveImageAsync(MemoryStream ms)
 		{
+			EditedImageStream.SetLength(0);
+			ThumbnailImageStream.SetLength(0);
 			// add watermark
 			ImageSource watermark;			
 			// An empty or relative WatermarkUrl makes the Uri constructor throw; that is caught
