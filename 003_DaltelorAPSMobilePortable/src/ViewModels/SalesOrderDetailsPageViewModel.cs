@@ -305,9 +305,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                             DependencyService.Get<IToastMessageService>().LongAlert("You are now in view only mode");
                         }
                         
-                        // A deleted order becomes read-only only when blnIsReadOnly is also true.
-                        // The deleted toast alone does not lock the page.
-                        IsReadOnly = General.blnIsReadOnly;
+                        // A deleted order is always read-only, as is one flagged read-only.
+                        IsReadOnly = isDeleted || General.blnIsReadOnly;
                     }
                 }
                 catch (Exception e)
