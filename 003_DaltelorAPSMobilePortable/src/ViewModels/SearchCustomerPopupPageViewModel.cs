@@ -43,7 +43,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 // Suspended customers are rejected here: the toast is shown and the previous
                 // selection is kept, so SelectedCustomer never holds one. The comparison ignores
                 // case, and a null value is passed through to clear the selection.
-                if (value?.varStatus.ToUpper() == "suspended".ToUpper())
+                if (value?.varStatus?.ToUpper() == "suspended".ToUpper())
                 {
                     var toast = DependencyService.Get<IToastMessageService>();
                     toast.ShortAlert($"Customer Suspended!");
