@@ -61,7 +61,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 // A suspended supplier is refused: the toast is shown and the previous selection
                 // is kept. Both sides are upper-cased, so "Suspended" from the offline query
                 // matches. A null value skips the check and clears the selection.
-                if (value?.varStatus.ToUpper() == "suspended".ToUpper())
+                if (value?.varStatus?.ToUpper() == "suspended".ToUpper())
                 {
                     DependencyService.Get<MCore.Interfaces.IToastMessageService>().ShortAlert("Supplier Suspended!");
                     return;
