@@ -64,15 +64,15 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
             set
             {
                 SetProperty(ref _decTotalAmt, value);
-                // Net is refreshed here and in decRoundAmt, but not when decGSTAmt alone changes,
-                // so the GST must be set before the total or the rounding for the net to include
-                // it. Example: total 100, rounding -0.02, GST 6 gives net 105.98.
+                // Net is refreshed here, in decRoundAmt and in decGSTAmt, so the order in which
+                // they are set does not matter. Example: total 100, rounding -0.02, GST 6 gives
+                // net 105.98.
                 decNetAmt = value + decRoundAmt + decGSTAmt;
             }
         }
 
         decimal _decGSTAmt = 0;
-        public decimal decGSTAmt { get { return _decGSTAmt; } set { SetProperty(ref _decGSTAmt, value); } }
+        public decimal decGSTAmt { get { return _decGSTAmt; } set { SetProperty(ref _decGSTAmt, value); decNetAmt = decTotalAmt + decRoundAmt + value; } }
 
         decimal _decNetAmt = 0;
         [JsonIgnore()]
