@@ -57,7 +57,7 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
             {
                 SetProperty(ref _decTotalAmt, value);
                 // The net amount is total plus rounding plus GST, for example 100 + 0.02 + 6 =
-                // 106.02. The order of assignment matters here.
+                // 106.02. Each of the three setters recomputes it.
                 decNetAmt = value + decRoundAmt + decGSTAmt;
             }
         }
@@ -66,9 +66,12 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
         public decimal decGSTAmt
         {
             get => _decGSTAmt;
-            // Setting GST alone does not update decNetAmt, so set it before decTotalAmt or
-            // decRoundAmt for the net amount to include it.
-            set => SetProperty(ref _decGSTAmt, value);
+            set
+            {
+                SetProperty(ref _decGSTAmt, value);
+                // Same formula as in decTotalAmt, using the new GST value.
+                decNetAmt = decTotalAmt + decRoundAmt + value;
+            }
         }
 
         // decimal
