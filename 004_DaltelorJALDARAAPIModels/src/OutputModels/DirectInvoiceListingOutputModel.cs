@@ -96,9 +96,9 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
         public string varTrxStatus
         {
             get { return _varTrxStatus; }
-            // Status is kept upper-case for case-free comparison. Setting null throws rather than
-            // storing null.
-            set { SetProperty(ref _varTrxStatus, value.ToUpper()); }
+            // Status is kept upper-case for case-free comparison. Setting null stores an empty
+            // string rather than null.
+            set { SetProperty(ref _varTrxStatus, value?.ToUpper() ?? string.Empty); }
         }
 
         bool _bitIsDelete;
