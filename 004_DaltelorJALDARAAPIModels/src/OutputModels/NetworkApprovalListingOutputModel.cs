@@ -73,9 +73,9 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
                 // from the approve-reason setter.
                 SetProperty(ref _blnIsApproved, value);
 
-                if (value.ToUpper() == "TRUE")
+                if (value?.ToUpper() == "TRUE")
                     blnIsReadOnly = true;
-                else if (blnIsApproved.ToUpper() == "TRUE" && varApproveReason != null)
+                else if (blnIsApproved?.ToUpper() == "TRUE" && varApproveReason != null)
                     varStatus = "Approved";
             }
         }
@@ -94,7 +94,7 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
                 // reason arrives, so the approve flag must be assigned before the reason.
                 SetProperty(ref _varApproveReason, value);
 
-                if (blnIsApproved.ToUpper() == "TRUE" && varApproveReason != null)
+                if (blnIsApproved?.ToUpper() == "TRUE" && varApproveReason != null)
                     varStatus = "Approved";
             }
         }
