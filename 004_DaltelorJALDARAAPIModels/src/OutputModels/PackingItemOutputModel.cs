@@ -1,3 +1,4 @@
+using System;
 using Daltelor.MCore.ViewModels;
 using Newtonsoft.Json;
 using Xamarin.Forms;
@@ -97,12 +98,12 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
             }
             set
             {
-                // Remaining = order − packed, cast to long, which truncates toward zero. For
-                // example, 10 − 2.5 gives 7, and 2 − 2.5 gives 0, which shows green. decOrderQty
+                // Remaining = order − packed, rounded down to a long. For
+                // example, 10 − 2.5 gives 7, and 2 − 2.5 gives -1, which shows red. decOrderQty
                 // must be set first, because changing it later does not recompute this.
                 SetProperty(ref _intPackQty, value);
 
-                intRemainQty = (long)(decOrderQty - _intPackQty);
+                intRemainQty = (long)Math.Floor(decOrderQty - _intPackQty);
             }
         }
 
