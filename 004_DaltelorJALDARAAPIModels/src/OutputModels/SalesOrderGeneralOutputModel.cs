@@ -268,11 +268,11 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
             {
                 return _decGSTAmt;
             }
-            // Setting GST does not recompute the net amount, so GST must be assigned before the
-            // total or rounding amount for it to be included.
+            // Setting GST recomputes the net amount, so it may be assigned in any order.
             set
             {
                 SetProperty(ref _decGSTAmt, value);
+                decNetAmt = GetNetAmount();
             }
         }
 
