@@ -40,10 +40,10 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
         public long intRecordCount { get => _intRecordCount; set => SetProperty(ref _intRecordCount, value); }
 
         /// <summary>
-        /// Unlike the other supplier models, there is no null check here, so a null charStatus
-        /// throws. The Color here is System.Drawing.Color, not the Xamarin.Forms colour.
+        /// A null charStatus shows as red.
+        /// The Color here is System.Drawing.Color, not the Xamarin.Forms colour.
         /// </summary>
         [JsonIgnore]
-        public Color varStatusColor { get => charStatus.ToUpper() == "A" ? Color.Green : Color.Red; }
+        public Color varStatusColor { get => charStatus?.ToUpper() == "A" ? Color.Green : Color.Red; }
     }
 }
