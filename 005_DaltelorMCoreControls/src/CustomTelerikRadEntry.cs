@@ -53,7 +53,7 @@ namespace Daltelor.MCore.Controls
 
                 // Setting the digit count reformats the current text at once. Text that does not
                 // parse is replaced with the minimum.
-                base.Text = decimal.TryParse(base.Text, out var num)
+                base.Text = decimal.TryParse(base.Text, NumberStyles.Number, cultureinfo, out var num)
                     ? num.ToString("F", cultureinfo)
                     : NumericMinValue.ToString("F", cultureinfo);
 
@@ -82,7 +82,7 @@ namespace Daltelor.MCore.Controls
             {
                 cultureinfo.NumberFormat.NumberDecimalDigits = DecimalPlaces;
 
-                base.Text = decimal.TryParse(base.Text, out var num)
+                base.Text = decimal.TryParse(base.Text, NumberStyles.Number, cultureinfo, out var num)
                     ? num.ToString("F", cultureinfo)
                     : NumericMinValue.ToString("F", cultureinfo);
             }
@@ -96,7 +96,7 @@ namespace Daltelor.MCore.Controls
                 // range checking is skipped and any text is left as typed.
                 if (NumericMinValue != NumericMaxValue)
                 {
-                    if (decimal.TryParse(base.Text, out var num))
+                    if (decimal.TryParse(base.Text, NumberStyles.Number, cultureinfo, out var num))
                     {
                         if ((num <= NumericMaxValue) && (num >= NumericMinValue))
                         {
