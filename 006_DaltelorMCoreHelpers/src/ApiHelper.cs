@@ -173,9 +173,9 @@ namespace Daltelor.MCore.Helpers
             CancellationTokenSource cancelTokenSource = null, int days = 7, 
             bool forceRefresh = false, string customServerURL = "", int timeout = 300)
         {
-            // Key and filter are appended as given, without URL encoding.
+            // Key is appended as given; the filter is URL-encoded.
             var cbList = await GetAsync<System.Collections.Generic.List<ComboBoxOutputModel>>("api/v1.0/ComboBox/GetOptions?Key=" + key 
-                + (string.IsNullOrWhiteSpace(filter) ? "" : "&Filter="+ filter),
+                + (string.IsNullOrWhiteSpace(filter) ? "" : "&Filter="+ Uri.EscapeDataString(filter)),
                  cancelTokenSource, customServerURL, timeout);
 
             //Override with default first.
