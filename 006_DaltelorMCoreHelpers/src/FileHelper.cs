@@ -156,9 +156,10 @@ namespace Daltelor.MCore.Helpers
                         {
                             throw new InvalidDataException("Zip entry is outside the output folder: " + ObjFileName);
                         }
-                        if (!Directory.Exists(outputFolderPath))
+                        string entryFolderPath = Path.GetDirectoryName(fullPathOut);
+                        if (!Directory.Exists(entryFolderPath))
                         {
-                            Directory.CreateDirectory(outputFolderPath);
+                            Directory.CreateDirectory(entryFolderPath);
                         }
                         using (FileStream streamWriter = File.Create(fullPathOut))
                         {
