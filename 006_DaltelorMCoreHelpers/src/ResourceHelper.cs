@@ -20,9 +20,10 @@ namespace Daltelor.MCore.Helpers
 
         public static Stream GetEmbeddedResource(System.Type assemblyType, string filepath)
         {
-            // The resource name is "assembly." followed by the path, as given. If no such resource
+            // The resource name is the assembly's name and a dot, followed by the path, as given. If no such resource
             // exists, the stream is null and the reader below throws.
-            return assemblyType.GetTypeInfo().Assembly.GetManifestResourceStream("assembly." + filepath);
+            var assembly = assemblyType.GetTypeInfo().Assembly;
+            return assembly.GetManifestResourceStream(assembly.GetName().Name + "." + filepath);
         }
 
         public static string GetEmbeddedResourceToString(System.Type assemblyType, string filepath)
