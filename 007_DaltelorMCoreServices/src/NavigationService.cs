@@ -57,7 +57,7 @@ namespace Daltelor.MCore.Services
 					return false;
 				}
 
-				return mp.Navigation.NavigationStack.Count > 0;
+				return mp.Navigation.NavigationStack.Count > 1;
 			}
 		}
 
