@@ -82,7 +82,13 @@ namespace Daltelor.MCore.ViewModels
         public virtual string SubTitle
         {
             get { return _subTitle; }
-            set { this.SetProperty(ref _subTitle, value); }
+            set
+            {
+                if (this.SetProperty(ref _subTitle, value))
+                {
+                    this.OnPropertyChanged(nameof(IsSubTitleVisible));
+                }
+            }
         }
 
 
