@@ -4,6 +4,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 using Daltelor.JALDARA.APIModels;
 using Daltelor.JALDARA.APIModels.InputModels;
@@ -1080,12 +1081,12 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         /// </summary>
         private async Task<long> GetOfflineInventoryCountAsync()
         {
-            string[] keywordsList = SearchFilters.varKeywords.Split(' ');
+            string[] keywordsList = Regex.Split(SearchFilters.varKeywords, " +");
             List<object> lstArgs = new List<object>();
             // Builds an OR group with one LIKE per space-separated keyword. "rear bumper" gives
             // "AND (varFullKeywords LIKE ? OR varFullKeywords LIKE ? ) " with arguments "%rear%"
-            // and "%bumper%". An empty keyword string splits to one empty entry, which becomes
-            // "%%".
+            // and "%bumper%". Runs of spaces count as one, so no empty term matches every row. An
+            // empty keyword string splits to one empty entry, which becomes "%%".
             string strKeywords = "AND (";
 
             foreach (string keyword in keywordsList)
@@ -1142,7 +1143,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
             }
             else
             {
-                string[] keywordsList = SearchFilters.varKeywords.Split(' ');
+                string[] keywordsList = Regex.Split(SearchFilters.varKeywords, " +");
                 string strKeywords = "AND (";
 
                 foreach (string keyword in keywordsList)
