@@ -273,9 +273,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                         DependencyService.Get<IToastMessageService>().LongAlert("You are now in view only mode");
                     }
                     // In Edit mode the server's read-only flag replaces the editable state set by
-                    // PageStatus. A deleted order shows its own message but still relies on this
-                    // flag.
-                    IsReadOnly = General.blnIsReadOnly;
+                    // PageStatus. A deleted order is always read-only.
+                    IsReadOnly = isDeleted || General.blnIsReadOnly;
                 }
             }
             catch (Exception ex)

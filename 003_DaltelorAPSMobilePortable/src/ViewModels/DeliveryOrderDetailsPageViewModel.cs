@@ -311,8 +311,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                         DependencyService.Get<IToastMessageService>().LongAlert("You are now in view only mode");
                     }
                     // In Edit status the server's read-only flag overrides editability, and a
-                    // deleted order only becomes read-only if the server also sets blnIsReadOnly.
-                    IsReadOnly = General.blnIsReadOnly;
+                    // deleted order is always read-only.
+                    IsReadOnly = isDeleted || General.blnIsReadOnly;
                 }
             }
             catch (Exception ex)
