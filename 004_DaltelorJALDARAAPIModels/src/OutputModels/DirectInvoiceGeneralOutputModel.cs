@@ -144,8 +144,7 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
             set
             {
                 SetProperty(ref _decTotalAmt, value);
-                // Net amount is recomputed whenever total or rounding changes. A GST change alone
-                // leaves net amount stale until one of those two is set again.
+                // Net amount is recomputed whenever total, GST or rounding changes.
                 decNetAmt = GetNetAmount();
             }
         }
@@ -154,7 +153,7 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
         public decimal decGSTAmt
         {
             get { return _decGSTAmt; }
-            set { SetProperty(ref _decGSTAmt, value); }
+            set { SetProperty(ref _decGSTAmt, value); decNetAmt = GetNetAmount(); }
         }
 
         decimal _decRoundAmt;
