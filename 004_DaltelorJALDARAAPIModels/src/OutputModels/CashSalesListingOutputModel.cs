@@ -42,9 +42,9 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
 
         string _varTrxStatus = string.Empty;
         /// <summary>
-        /// Stored in upper case; assigning null throws from ToUpper.
+        /// Stored in upper case; assigning null stores an empty string.
         /// </summary>
-        public string varTrxStatus { get { return _varTrxStatus; } set { SetProperty(ref _varTrxStatus, value.ToUpper()); } }
+        public string varTrxStatus { get { return _varTrxStatus; } set { SetProperty(ref _varTrxStatus, value?.ToUpper() ?? string.Empty); } }
 
         bool _bitIsDelete = false;
         public bool bitIsDelete { get { return _bitIsDelete; } set { SetProperty(ref _bitIsDelete, value); } }

@@ -41,8 +41,8 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
         {
             get { return _varTrxStatus; }
             // Stored upper-cased so status comparisons are not affected by case. A null value
-            // throws here.
-            set { SetProperty(ref _varTrxStatus, value.ToUpper()); }
+            // is stored as an empty string.
+            set { SetProperty(ref _varTrxStatus, value?.ToUpper() ?? string.Empty); }
         }
 
         bool _bitIsDelete;

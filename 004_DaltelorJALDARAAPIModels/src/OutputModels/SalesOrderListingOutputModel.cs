@@ -57,12 +57,12 @@ namespace Daltelor.JALDARA.APIModels.OutputModels
 
         /// <summary>
         /// The status is stored in upper case so the comparisons in TransactionColor match whatever
-        /// case the server sends. A null value throws here.
+        /// case the server sends. A null value is stored as an empty string.
         /// </summary>
         public string varTrxStatus
         {
             get { return _varTrxStatus; }
-            set { SetProperty(ref _varTrxStatus, value.ToUpper()); }
+            set { SetProperty(ref _varTrxStatus, value?.ToUpper() ?? string.Empty); }
         }
 
         public string charCustType
