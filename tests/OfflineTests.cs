@@ -211,6 +211,23 @@ namespace Daltelor.APSMobile.Tests
         }
 
         [Fact]
+        public void APartThatDoesNotMatchItsChecksumFailsTheDownload()
+        {
+            OpenDownloadPage();
+            lock (Store.Lock)
+            {
+                var files = Store.OfflineVersions.Last().Files;
+                string first = files.Keys.First();
+                files[first] = files[first].Reverse().ToArray();
+            }
+
+            Run("tap Download Offline Data");
+            WaitFor("Failed to download the offline Data. Please try again later.");
+            Assert.Equal(OfflineDataDownloadStatus.Failed, Store.OfflineDownloads.Single().Status);
+            Assert.Contains("[ Download Offline Data ]", Run("tap OK"));
+        }
+
+        [Fact]
         public void OfflineRightsAreTheSignedInUsersOwn()
         {
             DownloadOfflineData();
