@@ -132,6 +132,17 @@ namespace Daltelor.APSMobile.Tests
             screen = Run("tap BOM");
             Assert.Contains("BRK-DSC-BDX-43512", screen);
             Assert.Contains("RQ: 2.00", screen);
+            Run("back");
+
+            Run("tap BRAKE PAD");
+            Run("tap Sales");
+            screen = Run("tap Back Order");
+            Assert.Contains("OS: 4.00", screen);
+            Assert.DoesNotContain("No Sales Back Order found", screen);
+            Run("tap Purchase");
+            screen = Run("tap Back Order");
+            Assert.Contains("OS: 14.00", screen);
+            Assert.DoesNotContain("No Purchase Back Order found", screen);
         }
 
         [Fact]
