@@ -162,6 +162,7 @@ namespace Daltelor.APSMobile.Tests
             Run("tap SELECT");
             Run("tap Items");
             Run("tap {PlusIcon}");
+            Assert.Contains("2 found", Run("type Search spark  ngk"));
             Run("tap SPK-NGK-BKR6E");
             Run("tap ADD");
             Run("tap SAVE");
