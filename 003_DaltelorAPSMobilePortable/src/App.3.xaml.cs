@@ -7,7 +7,7 @@ namespace Daltelor.APSMobile.Portable
 {
     public partial class App : Application
     {
-        private sealed partial class h
+        private sealed partial class FrontPageTemplateLoader
         {
             /// <summary>
             /// An unchecked cast of an application-level resource. A missing key, or one whose

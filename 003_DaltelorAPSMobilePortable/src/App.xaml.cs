@@ -44,10 +44,10 @@ namespace Daltelor.APSMobile.Portable
         /// </summary>
         void InitializeTemplates()
         {
-            Resources["FrontPageTemplate"] = new ControlTemplate(new h().LoadDataTemplate);
+            Resources["FrontPageTemplate"] = new ControlTemplate(new FrontPageTemplateLoader().LoadDataTemplate);
             Resources["ContentPageTemplate"] = new ControlTemplate(new PageHeaderTemplateLoader().LoadDataTemplate);
             Resources["BigSubTitleOnlyPageTemplate"] = new ControlTemplate(LoadPageTemplateContent);
-            Resources["BigSubTitlePageTemplate"] = new ControlTemplate(new l().LoadDataTemplate);
+            Resources["BigSubTitlePageTemplate"] = new ControlTemplate(new BigSubTitlePageTemplateLoader().LoadDataTemplate);
             Resources["SearchContentPageTemplate"] = new ControlTemplate(new HeaderTemplateLoader().LoadDataTemplate);
             Resources["SidePopUpBigSubtitleContentPageTemplate"] = new ControlTemplate(LoadSidePopUpBigSubtitleTemplate);
             Resources["SidePopUpContentPageTemplate"] = Resources["DefaultPageLayoutTemplate"];

@@ -8,7 +8,7 @@ namespace Daltelor.APSMobile.Portable.Views
 {
     public partial class DirectInvoiceDetailsItemsContentView : ContentView
     {
-        private sealed partial class bu
+        private sealed partial class ReadOnlyItemTemplateLoader
         {
             internal object[] parentValues;
 

@@ -43,7 +43,7 @@ namespace Daltelor.APSMobile.Portable.Views
                 Value = "True"
             };
             readOnlyTrigger.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 0, 80) });
-            readOnlyTrigger.Setters.Add(new Setter { Property = RadListView.ItemTemplateProperty, Value = new DataTemplate(new bu { parentValues = new object[] { lvItem, this } }.LoadDataTemplate) });
+            readOnlyTrigger.Setters.Add(new Setter { Property = RadListView.ItemTemplateProperty, Value = new DataTemplate(new ReadOnlyItemTemplateLoader { parentValues = new object[] { lvItem, this } }.LoadDataTemplate) });
             lvItem.Triggers.Add(readOnlyTrigger);
 
             lvItem.ItemStyle = new ListViewItemStyle

@@ -10,7 +10,7 @@ using Xamarin.Forms.Internals;
 
 namespace Daltelor.APSMobile.Portable.Views {
     public partial class InventoryListingPage : ContentPage {
-        private sealed partial class cn {
+        private sealed partial class GridItemTemplateLoader {
             internal object[] parentValues;
 
             internal object LoadDataTemplate() {

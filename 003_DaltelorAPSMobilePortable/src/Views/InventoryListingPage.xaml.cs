@@ -12,11 +12,11 @@ namespace Daltelor.APSMobile.Portable.Views
         {
             TelerikFont.GetUseEmbeddedFont(this);
             // The grid card (.2) is the item template that the layout trigger in the XAML swaps in.
-            Resources.Add("GridItemTemplate", new DataTemplate(() => new cn { parentValues = new object[] { this } }.LoadDataTemplate()));
+            Resources.Add("GridItemTemplate", new DataTemplate(() => new GridItemTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate()));
             InitializeComponent();
             lstStock.HeaderTemplate = CreateItemCountTemplate();
             lstStock.FooterTemplate = LoadDataTemplate();
-            lstStock.ItemSwipeContentTemplate = new DataTemplate(() => new cp { parentValues = new object[] { this } }.LoadDataTemplate());
+            lstStock.ItemSwipeContentTemplate = new DataTemplate(() => new ItemSwipeContentTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         #region methods

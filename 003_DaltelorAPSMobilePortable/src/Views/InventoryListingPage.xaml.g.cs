@@ -5,7 +5,7 @@ namespace Daltelor.APSMobile.Portable.Views {
 
     public partial class InventoryListingPage : ContentPage {
 
-        private sealed partial class cp {
+        private sealed partial class ItemSwipeContentTemplateLoader {
 
             internal object[] parentValues;
 

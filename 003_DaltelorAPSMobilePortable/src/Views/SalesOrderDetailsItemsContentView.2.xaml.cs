@@ -9,7 +9,7 @@ namespace Daltelor.APSMobile.Portable.Views
 {
     public partial class SalesOrderDetailsItemsContentView : ContentView
     {
-        private sealed partial class dr
+        private sealed partial class ReadOnlyItemTemplateLoader
         {
             internal object[] parentValues;
 

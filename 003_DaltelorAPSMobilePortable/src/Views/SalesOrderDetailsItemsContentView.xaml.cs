@@ -51,7 +51,7 @@ namespace Daltelor.APSMobile.Portable.Views
             readOnlyTrigger.Setters.Add(new Setter
             {
                 Property = RadListView.ItemTemplateProperty,
-                Value = new DataTemplate(() => new dr { parentValues = new object[] { this } }.LoadDataTemplate())
+                Value = new DataTemplate(() => new ReadOnlyItemTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate())
             });
             lvItem.Triggers.Add(readOnlyTrigger);
 

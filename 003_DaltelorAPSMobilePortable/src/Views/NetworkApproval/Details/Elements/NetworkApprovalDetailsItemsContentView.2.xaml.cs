@@ -70,7 +70,7 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
                 BorderColor = (Color)appResources["SeparatorColor"],
                 BackgroundColor = (Color)appResources["ListItemColor"]
             };
-            lvItem.ItemTemplate = new DataTemplate(new gb { parentValues = new object[] { lvItem, grid, this } }.LoadDataTemplate);
+            lvItem.ItemTemplate = new DataTemplate(new ItemTemplateLoader { parentValues = new object[] { lvItem, grid, this } }.LoadDataTemplate);
             lvItem.ItemSwipeContentTemplate = CreateDeleteSwipeTemplate();
             grid.Children.Add(lvItem);
 

@@ -7,7 +7,7 @@ namespace Daltelor.APSMobile.Portable.Views.NetworkApproval.Details.Elements
     /// </summary>
     public partial class NetworkApprovalDetailsItemsContentView
     {
-        private sealed partial class gb
+        private sealed partial class ItemTemplateLoader
         {
             internal object[] parentValues;
 
