@@ -39,7 +39,7 @@ namespace Daltelor.APSMobile.Portable
         }
 
         /// <summary>
-        /// The page and list templates are built in code (App.3 to App.13); each is registered
+        /// The page and list templates are built in code (the App.*Template.cs files); each is registered
         /// under the key the pages name, before any page is created.
         /// </summary>
         void InitializeTemplates()

@@ -5,9 +5,9 @@ using Xamarin.Forms;
 namespace Daltelor.APSMobile.Portable.Views
 {
     /// <summary>
-    /// The item templates of the three dashboard groups that InitializeComponent (.2) hands to its
+    /// The item templates of the three dashboard groups that InitializeComponent (DashboardContentView.Layout.cs) hands to its
     /// bindable layouts: group 1 is the info widget of DashboardContentView.2.xaml, group 2 the
-    /// versus widget of CreateWidgetTemplate (.3), group 3 the gauge card of DashboardContentView.xaml.
+    /// versus widget of CreateWidgetTemplate (DashboardContentView.WidgetTemplate.cs), group 3 the gauge card of DashboardContentView.xaml.
     /// </summary>
     public partial class DashboardContentView
     {

@@ -11,7 +11,7 @@ namespace Daltelor.APSMobile.Portable.Views
         public InventoryListingPage()
         {
             TelerikFont.GetUseEmbeddedFont(this);
-            // The grid card (.2) is the item template that the layout trigger in the XAML swaps in.
+            // The grid card (InventoryListingPage.GridItemTemplate.cs) is the item template that the layout trigger in the XAML swaps in.
             Resources.Add("GridItemTemplate", new DataTemplate(() => new GridItemTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate()));
             InitializeComponent();
             lstStock.HeaderTemplate = CreateItemCountTemplate();

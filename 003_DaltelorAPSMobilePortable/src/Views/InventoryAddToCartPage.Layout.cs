@@ -183,7 +183,7 @@ namespace Daltelor.APSMobile.Portable.Views
                 BorderLocation = Location.Top,
                 BorderColor = GetResource<Color>("SeparatorColor")
             };
-            // The row is LoadDataTemplate (.xaml.g), the footer CreateSuggestedPricesTemplate (.3).
+            // The row is LoadDataTemplate (.xaml.g), the footer CreateSuggestedPricesTemplate.
             lstSuggestedPrice.ItemTemplate = new DataTemplate(LoadDataTemplate);
             lstSuggestedPrice.FooterTemplate = CreateSuggestedPricesTemplate();
             contentGrid.Children.Add(lstSuggestedPrice);
