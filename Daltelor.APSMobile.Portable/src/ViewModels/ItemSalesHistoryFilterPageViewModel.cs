@@ -251,7 +251,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
 
                 // The handler is never removed, so the customer popup's view model keeps this one
                 // alive as long as it lives.
-                if ((popupPage.BindingContext as SearchCustomerPopupPageViewModel) is SearchCustomerPopupPageViewModel vm)
+                if (popupPage.BindingContext is SearchCustomerPopupPageViewModel vm)
                     vm.PropertyChanged += searchCustomer_PropertyChanged;
 
                 await PopupNavigation.Instance.PushAsync(popupPage);

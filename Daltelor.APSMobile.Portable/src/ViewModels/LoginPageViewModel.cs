@@ -298,7 +298,7 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 var navService = DependencyService.Get<INavigationService>();
                 var page = await navService.NavigateToAsync<ServerListingPageViewModel>();
 
-                if (( page.BindingContext as ServerListingPageViewModel) is ServerListingPageViewModel vm)
+                if (page.BindingContext is ServerListingPageViewModel vm)
                 {
                     vm.LoginVM = this;
                 }

@@ -17,7 +17,7 @@ namespace Daltelor.APSMobile.Portable.Views
             base.OnAppearing();
             // IsLoaded is set before LoadData so a reappearing popup never reloads options; the
             // view model comes from the XAML BindingContext, so other contexts skip loading.
-            if ((BindingContext as CustomerListingFilterPageViewModel) is CustomerListingFilterPageViewModel c && !c.IsLoaded)
+            if (BindingContext is CustomerListingFilterPageViewModel c && !c.IsLoaded)
             {
                 c.IsLoaded = true;
                 c.LoadData();

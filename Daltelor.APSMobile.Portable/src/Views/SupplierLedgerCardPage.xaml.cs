@@ -19,14 +19,14 @@ namespace Daltelor.APSMobile.Portable.Views
 			{
 				// Yields 0 when the view's binding context is not this view model type, so 0 means
 				// "no supplier available".
-				if ((this.cvLedger.BindingContext as SupplierLedgerCardContentViewModel) is SupplierLedgerCardContentViewModel vm)
+				if (this.cvLedger.BindingContext is SupplierLedgerCardContentViewModel vm)
 					return vm.SuppID;
 				else
 					return 0;
 			}
 			set
 			{
-				if ((this.cvLedger.BindingContext as SupplierLedgerCardContentViewModel) is SupplierLedgerCardContentViewModel vm)
+				if (this.cvLedger.BindingContext is SupplierLedgerCardContentViewModel vm)
 				{
 					// The ID is set before LoadData so the load uses the new supplier; otherwise
 					// the setter does nothing.
