@@ -574,13 +574,12 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                 args.AddRange(keys.Select(key => $"%{key}%"));
             }
             var columns = new[] { "charItemCode", "varFullDesc", "varFullModel", "varGrpNmForDisplay", "varBrandNmForDisplay", "varItemTypeNmForDisplay" };
-            var values = new object[] { SearchFilters.charItemCode, SearchFilters.varDesc, SearchFilters.varModel, SearchFilters.varGrpNm, SearchFilters.varBrandNm, SearchFilters.varItemTypeNm };
+            var values = new[] { SearchFilters.charItemCode, SearchFilters.varDesc, SearchFilters.varModel, SearchFilters.varGrpNm, SearchFilters.varBrandNm, SearchFilters.varItemTypeNm };
             for (var i = 0; i < columns.Length; i++)
             {
-                var value = values[i]?.ToString();
-                if (string.IsNullOrEmpty(value)) continue;
+                if (string.IsNullOrEmpty(values[i])) continue;
                 conditions += $"AND {columns[i]} LIKE ?\n";
-                args.Add($"%{value}%");
+                args.Add($"%{values[i]}%");
             }
             return conditions;
         }
