@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using ApiServer;
+using Daltelor.JALDARA.APIModels.InputModels;
 using Xunit;
 
 namespace Daltelor.APSMobile.Tests
@@ -39,6 +40,7 @@ namespace Daltelor.APSMobile.Tests
 
             var store = TheStore;
             CustomerRecord owing;
+            int debtorCount;
             lock (store.Lock)
             {
                 var debtors = store.Customers.Where(c => store.CustomerAging(c, Store.Today).Total != 0).ToList();
@@ -52,7 +54,18 @@ namespace Daltelor.APSMobile.Tests
                     Assert.Equal(aging.Total, row[2]);
                 }
                 owing = debtors.First(c => store.CustomerAging(c, Store.Today).Overdue != 0);
+                debtorCount = debtors.Count;
             }
+
+            // One row a page: Load more brings the rest, then stops.
+            var page = Phone.CurrentPage;
+            Phone.MainThread.Invoke(() => ((CustomerAgingReportInputModel)page.BindingContext.GetType().GetProperty("SearchFilters").GetValue(page.BindingContext)).intCountPerPage = 1);
+            Assert.Single(Lines(Run("tap {SearchIcon}")), l => l.StartsWith("TTL :"));
+            for (int i = 1; i < debtorCount; i++)
+                screen = Run("tap Load more");
+            Assert.Equal(debtorCount, Lines(screen).Count(l => l.StartsWith("TTL :")));
+            Assert.DoesNotContain("Load more", screen);
+
             string name = owing.Info.varCustShortNm, rowText = owing.Info.charRef + " - " + name;
 
             Run("type Search " + name);

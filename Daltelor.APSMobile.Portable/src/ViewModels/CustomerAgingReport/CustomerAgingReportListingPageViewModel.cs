@@ -316,8 +316,6 @@ namespace Daltelor.APSMobile.Portable.ViewModels.CustomerAgingReport
                         SearchFilters.intCurrentPageNo += 1;
 
                         var list = await ApiHelper.PostAsync<List<CustomerAgingReportOutputModel>>("api/v1.0/Customer/GetCustomerAgingReport", SearchFilters);
-                        // This path never changes IsLoadOnDemandEnabled; it stays as Search left
-                        // it.
                         Reports.AddRange(list);
                     }
                     catch (Exception ex)
@@ -327,6 +325,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels.CustomerAgingReport
                     }
                     finally
                     {
+                        // Paging stops once the loaded rows reach the total from the search.
+                        this.IsLoadOnDemandEnabled = ReportsCount > Reports.Count;
                         this.IsPageSearching = false;
                     }
                 }
