@@ -105,6 +105,11 @@ namespace Daltelor.APSMobile.Tests
             for (int n = 1; n <= 60; n++)
                 AddKit(20000 + n, $"PAGE-{n:000}");
             OpenInventory();
+            // An item of the next page already in the cart.
+            Run("type Search PAGE-055");
+            Run("tap 40.00");
+            Run("type Order Quantity 4");
+            Run("tap ADD");
 
             var screen = Run("type Search TESTBRAND");
             Assert.Contains("60 found", screen);
@@ -116,6 +121,7 @@ namespace Daltelor.APSMobile.Tests
             Assert.Contains("PAGE-060", screen);
             Assert.Equal(60, Count(screen, "TEST KIT"));
             Assert.DoesNotContain("Load more", screen);
+            Assert.Contains(string.Join(Environment.NewLine, "PAGE-055", "TEST KIT", "TEST MODEL", "TESTBRAND | OE: 90915-YZZE1", "4"), screen);
         }
 
         [Fact]

@@ -976,8 +976,8 @@ namespace Daltelor.APSMobile.Portable.ViewModels
                         mdlInventoryList = await ApiHelper.PostAsync<List<InventoryListingOutputModel>>("api/v1.0/Inventory/GetInventoryListing", SearchFilters, null, "", 300);
                     }
 
-                    UpdateOrderQuantity();
                     Items.AddRange(mdlInventoryList);
+                    UpdateOrderQuantity();
                 }
                 catch (Exception e)
                 {
