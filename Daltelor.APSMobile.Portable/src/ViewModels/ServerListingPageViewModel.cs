@@ -89,11 +89,11 @@ namespace Daltelor.APSMobile.Portable.ViewModels
         protected async void OnConnectServer(ServerInfo mdlSelected)
         {
             var toastService = DependencyService.Get<IToastMessageService>();
+            // Drops a second tap while the first connect is still in progress.
+            if (IsPageSearching)
+                return;
             try
             {
-                // Drops a second tap while the first connect is still in progress.
-                if (IsPageSearching)
-                    return;
                 IsPageSearching = true;
 
                 // Set before the branch so the non-switch path, which just goes back, leaves the
