@@ -102,8 +102,7 @@ namespace Daltelor.MCore.Controls
             var datePicker = sender as DatePicker;
             if (datePicker != null)
             {
-                // With Validate off, the picker still changes, but dtFrom is never updated, so the
-                // two-way binding does not see the change.
+                // With Validate off, any start date is taken.
                 if (Validate)
                 {
                     if (datePicker.Date > dtTo)
@@ -111,9 +110,9 @@ namespace Daltelor.MCore.Controls
                         datePicker.Date = dtFrom;
                         return;
                     }
-
-                    dtFrom = datePicker.Date;
                 }
+
+                dtFrom = datePicker.Date;
             }
         }
 
@@ -133,10 +132,10 @@ namespace Daltelor.MCore.Controls
                         datePicker.Date = dtTo;
                         return;
                     }
-
-                    // Equal start and end dates are accepted, so a one-day range is allowed.
-                    dtTo = datePicker.Date;
                 }
+
+                // Equal start and end dates are accepted, so a one-day range is allowed.
+                dtTo = datePicker.Date;
             }
         }
     }
