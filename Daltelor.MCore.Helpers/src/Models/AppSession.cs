@@ -36,9 +36,9 @@ namespace Daltelor.MCore.Helpers.Models
         /// </summary>
         public void NewServer(Page mainPage, ServerInfo server = null, string loginToken = "")
         {
-            var navPage = new NavigationPage(mainPage);
             if (mainPage != null)
             {
+                var navPage = new NavigationPage(mainPage);
                 Application.Current.MainPage = navPage;
             }
             this.CurrentServer = new ServerSession { Info = server, LoginToken = loginToken};
