@@ -85,6 +85,8 @@ namespace Daltelor.MCore.Controls
                 base.Text = decimal.TryParse(base.Text, NumberStyles.Number, cultureinfo, out var num)
                     ? num.ToString("F", cultureinfo)
                     : NumericMinValue.ToString("F", cultureinfo);
+
+                previousText = base.Text;
             }
         }
 
@@ -105,8 +107,9 @@ namespace Daltelor.MCore.Controls
                         }
                         else
                         {
-                            // previousText is null until a value is accepted or DecimalPlaces is
-                            // set, so an early invalid entry clears the field.
+                            // previousText is null until the control loads with a value, a value
+                            // is accepted or DecimalPlaces is set; before that an invalid entry
+                            // clears the field.
                             base.Text = previousText;
                         }
                     }
